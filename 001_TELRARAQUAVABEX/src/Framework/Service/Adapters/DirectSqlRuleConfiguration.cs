@@ -1,0 +1,8 @@
+using TELRARA.Framework.Service.Adapters.Domain;
+
+namespace TELRARA.QUAVABEX.Common.Adapters.Domain
+{
+    public class DirectSqlRuleConfiguration : DbAdapterConfiguration
+    {
+    }
+}

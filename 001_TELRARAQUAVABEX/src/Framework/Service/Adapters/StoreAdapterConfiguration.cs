@@ -1,0 +1,6 @@
+namespace TELRARA.QUAVABEX.Common.Adapters.Domain
+{
+    public class StoreAdapterConfiguration
+    {
+    }
+}

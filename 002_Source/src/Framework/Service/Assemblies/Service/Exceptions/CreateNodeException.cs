@@ -1,0 +1,64 @@
+using System;
+
+namespace TELRARA.Framework.Service.Exceptions
+{
+    /// <summary>
+    /// Exception that is thrown when creating a node fails.
+    /// </summary>
+    public class CreateNodeException: Exception
+    {
+        /// <summary>
+        /// Node domain.
+        /// </summary>
+        public string Domain { get; set; }
+
+        /// <summary>
+        /// Node URL.
+        /// </summary>
+        public string Url { get; set; }
+
+        /// <summary>
+        /// Constructor.
+        /// </summary>
+        /// <param name="domain">Node domain.</param>
+        /// <param name="url">Node URL.</param>
+        public CreateNodeException(string domain, string url)
+            : base(FormatMessage(domain, url, null))
+        {
+        }
+
+        /// <summary>
+        /// Constructor.
+        /// </summary>
+        /// <param name="domain">Node domain.</param>
+        /// <param name="url">Node URL.</param>
+        /// <param name="e">Inner exception.</param>
+        public CreateNodeException(string domain, string url, Exception e)
+            : base(FormatMessage(domain, url, e.Message), e)
+        {
+        }
+
+        /// <summary>
+        /// Constructor.
+        /// </summary>
+        /// <param name="domain">Node domain.</param>
+        /// <param name="url">Node URL.</param>
+        /// <param name="message">Enhanced message.</param>
+        public CreateNodeException(string domain, string url, string message)
+            : base(FormatMessage(domain, url, message))
+        {
+        }
+
+        /// <summary>
+        /// Formats exception message.
+        /// </summary>
+        /// <param name="domain">Node domain.</param>
+        /// <param name="url">Node URL.</param>
+        /// <param name="message">Enhanced message.</param>
+        /// <returns>Exception message.</returns>
+        private static string FormatMessage(string domain, string url, string message)
+        {
+            return string.Format(@"Unable to create node '{0}', domain: '{1}'. {2}", url, domain, message ?? "");
+        }
+    }
+}

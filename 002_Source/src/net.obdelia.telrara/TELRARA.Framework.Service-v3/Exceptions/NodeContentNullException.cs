@@ -1,0 +1,45 @@
+namespace TELRARA.Framework.Service.Exceptions {
+	using Ecx.Localization.Common;
+
+	using System;
+
+	/// <summary>
+	/// This exception is thrown when the content of a node is null
+	/// </summary>
+	public class NodeContentNullException : Exception {
+
+		/// <summary>
+		/// Gets or sets the domain.
+		/// </summary>
+		/// <value>The domain.</value>
+		public string Domain { get; set; }
+
+		/// <summary>
+		/// Gets or sets the URL.
+		/// </summary>
+		/// <value>The URL.</value>
+		public string Url { get; set; }
+
+		/// <summary>
+		/// Initializes a new instance of the <see cref="NodeContentNullException"/> class.
+		/// </summary>
+		/// <param name="domain">The domain.</param>
+		/// <param name="url">The URL.</param>
+		public NodeContentNullException(string domain, string url)
+				:
+						base(FormatMessage(domain, url)) {
+			this.Domain = domain;
+			Url = url;
+		}
+
+		/// <summary>
+		/// Formats the message.
+		/// </summary>
+		/// <param name="domain"></param>
+		/// <param name="url">The URL.</param>
+		/// <returns></returns>
+		private static string FormatMessage(string domain, string url) {
+			return String.Format("Node content is null for node '{0}' not found in domain '{1}'", url, domain);
+		}
+	}
+}

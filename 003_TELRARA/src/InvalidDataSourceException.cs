@@ -1,0 +1,11 @@
+using System;
+
+namespace TELRARA.QUAVABEX.Exceptions
+{
+    /// <summary>
+    /// Exception signaling failures in data source validation.
+    /// </summary>
+    public class InvalidDataSourceException : Exception
+    {
+    }
+}

@@ -1,0 +1,11 @@
+using System;
+
+namespace TELRARA.QUAVABEX.Exceptions
+{
+    /// <summary>
+    /// Exception signaling that the store adapter is not configured properly.
+    /// </summary>
+    public class InvalidStoreAdapterConfigurationException : Exception
+    {
+    }
+}
