@@ -15,11 +15,9 @@ using System.Web;
 using System.Xml;
 using System.Xml.Linq;
 
-using TELRARA.Framework.Service.ConfigurationSections;
 using TELRARA.Framework.Service.FaulContracts;
 using TELRARA.Framework.Service.Messages;
 using TELRARA.Framework.Security;
-using TELRARA.Framework.Security.Exceptions;
 using TELRARA.Framework.Util;
 using TELRARA.Framework.Service.FaultContracts;
 using TELRARA.Framework.Service.Parameters;

@@ -1,5 +1,5 @@
 namespace TELRARA.Framework.Service.Exceptions {
-	using Ecx.Localization.Common;
+	using Braverex.Localization.Common;
 
 	using System;
 

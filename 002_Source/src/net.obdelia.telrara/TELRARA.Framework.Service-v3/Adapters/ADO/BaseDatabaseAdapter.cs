@@ -6,7 +6,7 @@ namespace TELRARA.Framework.Service.Adapters.Data {
 	using TELRARA.Framework.Service.Parameters;
 	using TELRARA.Framework.Util;
 	using Common.Logging;
-	using Ecx.Localization.Common;
+	using Braverex.Localization.Common;
 	using Oracle.DataAccess.Client;
 	using Oracle.DataAccess.Types;
 	using System.Collections.Generic;

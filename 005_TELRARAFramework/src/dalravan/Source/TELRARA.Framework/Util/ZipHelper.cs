@@ -369,8 +369,8 @@ namespace TELRARA.Framework.Util
         /// <param name="entryName">压缩项名称</param>
         private static string GetEntryFullPath(string directoryName, string entryName)
         {
-            string fullFileName = directoryName + "\\" + entryName;
-            fullFileName = fullFileName.Replace("\\ ", "\\");
+            string fullFileName = directoryName + Path.DirectorySeparatorChar + entryName;
+            fullFileName = fullFileName.Replace(Path.DirectorySeparatorChar + " ", Path.DirectorySeparatorChar.ToString());
 
             string basePath = Path.GetFullPath(directoryName);
             if (!basePath.EndsWith(Path.DirectorySeparatorChar.ToString()))

@@ -2,7 +2,7 @@ using System;
 using Common.Logging;
 using TELRARA.Framework.Service.Adapters.Interfaces;
 using TELRARA.Framework.Util;
-using Ecx.Localization.Common;
+using Braverex.Localization.Common;
 using TELRARA.Framework.Security;
 
 namespace TELRARA.Framework.Service.Services

@@ -183,7 +183,7 @@ namespace TELRARA.Framework.Service.Adapters.FileStore
 			}
 
 			// Use the sid as the initial directory.
-			return Path.Combine(Path.Combine(BaseDirectory, Sid), relativePath).Replace("/", "\\");
+			return Path.Combine(Path.Combine(BaseDirectory, Sid), relativePath).Replace("/", Path.DirectorySeparatorChar.ToString());
 		}
 
 		/// <summary>

@@ -9,7 +9,6 @@ using System.Text.RegularExpressions;
 using System.Web;
 using System.Xml;
 using System.Xml.Serialization;
-using TELRARA.Framework.Common;
 using TELRARA.Framework;
 
 

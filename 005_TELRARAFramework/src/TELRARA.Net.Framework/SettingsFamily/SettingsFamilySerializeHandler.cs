@@ -1,0 +1,4 @@
+namespace TELRARA.Framework.SettingsFamily
+{
+    public delegate void SettingsFamilySerializeHandler(object sender, SettingsFamilySerializeEventArgs e);
+}
