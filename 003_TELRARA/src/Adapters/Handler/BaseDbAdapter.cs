@@ -840,24 +840,24 @@ namespace TELRARA.QUAVABEX.Adapters.Handler
 
                 if (optionParameter.Value is string && !(valueParameter.Value is DBNull))
                 {
-                    switch (ConvertHelper.SafeStringToEnum<SearchOption>((string)optionParameter.Value, SearchOption.Equal))
+                    switch (ConvertHelper.SafeStringToEnum<SearchOption>((string)optionParameter.Value, SearchOption.EQUAL))
                     {
-                        case SearchOption.Ilike:
+                        case SearchOption.LIKE:
                             result = this.BuildLike(valueParameter, field_name);
                             return true;
-                        case SearchOption.Equal:
+                        case SearchOption.EQUAL:
                             result = this.BuildOp(valueParameter, field_name, "=");
                             return true;
-                        case SearchOption.GreaterOrEqual:
+                        case SearchOption.GREATER:
                             result = this.BuildOp(valueParameter, field_name, ">");
                             return true;
-                        case SearchOption.LessOrEqual:
+                        case SearchOption.LESS:
                             result = this.BuildOp(valueParameter, field_name, "<");
                             return true;
-                        case SearchOption.In:
+                        case SearchOption.IN:
                             result = this.BuildIn(valueParameter, field_name);
                             return true;
-                        case SearchOption.Between:
+                        case SearchOption.BETWEEN:
                             if (!flags.ContainsKey("VALUE2"))
                             {
                                 return false;

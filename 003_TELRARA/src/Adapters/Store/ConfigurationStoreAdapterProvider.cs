@@ -1,6 +1,8 @@
 using TELRARA.QUAVABEX.Common.Adapters.Interfaces;
 using TELRARA.Config.Common.Services;
 using TELRARA.Framework.Service.Adapters.Interfaces;
+using IStoreAdapter = TELRARA.QUAVABEX.Common.Adapters.Interfaces.IStoreAdapter;
+using IStoreAdapterProvider = TELRARA.QUAVABEX.Common.Adapters.Interfaces.IStoreAdapterProvider;
 using TELRARA.Framework.Util;
 
 namespace TELRARA.QUAVABEX.Adapters.Store

@@ -3,6 +3,7 @@ using TELRARA.QUAVABEX.Common.Adapters.Interfaces;
 using TELRARA.Config.Common.Services;
 using TELRARA.Framework.Cache;
 using TELRARA.Framework.Service.Adapters.Interfaces;
+using IStoreAdapter = TELRARA.QUAVABEX.Common.Adapters.Interfaces.IStoreAdapter;
 using TELRARA.Framework.Util;
 
 namespace TELRARA.QUAVABEX.Adapters.Store

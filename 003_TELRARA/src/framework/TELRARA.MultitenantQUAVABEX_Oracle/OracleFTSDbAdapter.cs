@@ -2,7 +2,6 @@ using System;
 using System.Data;
 using System.Data.Common;
 using TELRARA.QUAVABEX.Common.Adapters.Interfaces;
-using TELRARA.Framework.ExceptionHandling;
 using TELRARA.Framework.Service.Adapters.Domain;
 using TELRARA.Framework.Util;
 using Oracle.DataAccess.Client;

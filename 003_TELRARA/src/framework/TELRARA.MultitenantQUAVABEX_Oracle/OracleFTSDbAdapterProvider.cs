@@ -1,6 +1,5 @@
 using System.Data.Common;
 using TELRARA.QUAVABEX.Common.Adapters.Interfaces;
-using TELRARA.Framework.ExceptionHandling;
 using TELRARA.Framework.Service.Adapters.Data;
 using TELRARA.Framework.Service.Adapters.Domain;
 using TELRARA.Framework.Service.Adapters.Interfaces;

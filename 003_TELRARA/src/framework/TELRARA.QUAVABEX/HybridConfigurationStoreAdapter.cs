@@ -1,6 +1,5 @@
 using TELRARA.QUAVABEX.Common.Domain.Model;
 using TELRARA.Framework.Cache;
-using TELRARA.Framework.ExceptionHandling;
 using TELRARA.Framework.Security;
 using TELRARA.Framework.Util;
 using TELRARA.Config.Common.Domain.View;

@@ -2,9 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using TELRARA.QUAVABEX.Common.Adapters.Interfaces;
-using TELRARA.QUAVABEX.Common.Domain.Exceptions;
+using TELRARA.QUAVABEX.Common.Domain.Result;
 using TELRARA.QUAVABEX.Common.Domain.Model;
-using TELRARA.Framework.ExceptionHandling;
 using TELRARA.Framework.Security;
 using TELRARA.Framework.Service.Parameters;
 using TELRARA.Framework.Service.Adapters.Interfaces;
@@ -124,7 +123,7 @@ namespace TELRARA.QUAVABEX.Services
                 var primaryId = parameters.GetParameterByName("primaryId");
 				primaryId.Value = source.Key;
 
-				var result = this.DbAdapter.ExecuteNonReader(token, domain, dataCommand, parameters);
+				var result = this.DbAdapter.ExecuteNonReader(token, domain, dataCommand, parameters, null);
 				return result.AsLong();
 			}
 			else
@@ -165,7 +164,7 @@ namespace TELRARA.QUAVABEX.Services
             var primaryId = parameters.GetParameterByName("primaryId");
             primaryId.Value = source.Key;
 
-			ReaderResult valueResult = this.DbAdapter.ExecuteReader(token, domain, dataCommand, parameters);
+			ReaderResult valueResult = this.DbAdapter.ExecuteReader(token, domain, dataCommand, parameters, null);
 
 			result.Load(valueResult.Primary);
 
@@ -208,7 +207,7 @@ namespace TELRARA.QUAVABEX.Services
             var foreignId = parameters.GetParameterByName("foreignId");
             foreignId.Value = target.Key;
 
-            this.DbAdapter.ExecuteNonReader(token, domain, dataCommand, parameters);
+            this.DbAdapter.ExecuteNonReader(token, domain, dataCommand, parameters, null);
 		}
 
 		/// <summary>
@@ -238,7 +237,7 @@ namespace TELRARA.QUAVABEX.Services
 			var primaryId = parameters.GetParameterByName("primaryId");
             primaryId.Value = source.Key;
 
-            this.DbAdapter.ExecuteNonReader(token, domain, dataCommand, parameters);
+            this.DbAdapter.ExecuteNonReader(token, domain, dataCommand, parameters, null);
 		}
 
 
@@ -274,7 +273,7 @@ namespace TELRARA.QUAVABEX.Services
                 parameter.Value = source[attribute].Value;
             }
                         
-            var valueResult = this.DbAdapter.ExecuteNonReader(token, domain, dataCommand, parameters);
+            var valueResult = this.DbAdapter.ExecuteNonReader(token, domain, dataCommand, parameters, null);
 		}
 
 		/// <summary>
@@ -312,7 +311,7 @@ namespace TELRARA.QUAVABEX.Services
             var primaryParameter = attrtibuteParameters[source.Meta.EntityKey.Primary as EntityScalarAttribute];
             primaryParameter.Value = source.Key;
 
-			this.DbAdapter.ExecuteNonReader(token, domain, dataCommand, parameters);
+			this.DbAdapter.ExecuteNonReader(token, domain, dataCommand, parameters, null);
 		}
     }
 }

@@ -5,6 +5,7 @@ namespace TELRARA.QUAVABEX.Services
     using TELRARA.QUAVABEX.Common.Adapters.Interfaces;
     using TELRARA.QUAVABEX.Common.Services;
     using TELRARA.Framework.Service.Adapters.Interfaces;
+    using IStoreAdapterProvider = TELRARA.QUAVABEX.Common.Adapters.Interfaces.IStoreAdapterProvider;
     using TELRARA.Framework.Util;
     using TELRARA.Messaging.Common.Services;
     using TELRARA.Audit.Common.Services;

@@ -9,7 +9,7 @@ namespace TELRARA.QUAVABEX.Services
     using TELRARA.Framework.Util;
     using TELRARA.Framework.Security;
     using TELRARA.TenantRegistry.Common.Adapters.Interfaces;
-    using Common.Logging;
+    using global::Common.Logging;
 
     #endregion
 

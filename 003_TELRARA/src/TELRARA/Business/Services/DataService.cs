@@ -3,13 +3,9 @@ using System.Collections.Generic;
 using System.IO;
 
 using TELRARA.Config.Common.Services;
-using TELRARA.Framework.Cache.Interfaces;
-using TELRARA.Framework.Cache.KeyBuilder;
-using TELRARA.Framework.Context;
 using TELRARA.Framework.Service.Adapters.Configuration;
 using TELRARA.Framework.Service.Adapters.Interfaces;
 using TELRARA.Framework.Service.Adapters.Validation;
-using TELRARA.Framework.Service.Config;
 using TELRARA.Framework.Service.Exceptions;
 using TELRARA.Framework.Service.Parameters;
 using TELRARA.Framework.Service.Services;
@@ -21,7 +17,6 @@ using TELRARA.Messaging.Common.Services;
 using TELRARA.Audit.Common.Services;
 using TELRARA.Messaging.Common.Domain;
 using TELRARA.Messaging.Common.Domain.Exceptions;
-using TELRARA.QUAVABEX.Common.Configuration;
 using TELRARA.QUAVABEX.Common.Domain.Model;
 using TELRARA.QUAVABEX.Common.Domain.Result;
 using TELRARA.QUAVABEX.Common.Domain.Placeholders;
@@ -29,11 +24,11 @@ using TELRARA.Audit.Common.Domain.Store;
 using TELRARA.Audit.Common.Domain.Message;
 using TELRARA.QUAVABEX.Common.Messages;
 using TELRARA.Framework.Security;
-using TELRARA.Framework.Service.Context;
 
 using TELRARA.QUAVABEX.Common.Services;
 using TELRARA.QUAVABEX.Common.Adapters.Interfaces;
-using TELRARA.QUAVABEX.Common.Adapters.Exceptions;
+using IStoreAdapter = TELRARA.QUAVABEX.Common.Adapters.Interfaces.IStoreAdapter;
+using IStoreAdapterProvider = TELRARA.QUAVABEX.Common.Adapters.Interfaces.IStoreAdapterProvider;
 using TELRARA.QUAVABEX.Common.Adapters.Domain;
 using TELRARA.QUAVABEX.Exceptions;
 using Braverex.Localization.Common;
@@ -762,7 +757,7 @@ namespace TELRARA.QUAVABEX.Services
 				asyncCallback = UriHelper.RewriteUri(asyncCallback, new Dictionary<String, String>() { { "t", token.GetSecurityTokenAsString() } });
 
 				string response = String.Empty;
-				WebHelper.GetWebResponsePostAsString(asyncCallback, dict, ref response);
+				WebHelper.GetWebResponsePostAsString(asyncCallback, dict, out response);
 			}
 			else if (method == HTTPMethod.Get)
 			{

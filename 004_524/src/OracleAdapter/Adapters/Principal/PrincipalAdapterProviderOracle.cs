@@ -12,7 +12,7 @@ namespace TELRARA.Security.Adapters.Oracle.Principal
     using TELRARA.Security.Common.Contexts;
     using TELRARA.Security.Common.Adapters.Interfaces;
 
-    using Common.Logging;
+    using global::Common.Logging;
 
     public class PrincipalAdapterProviderOracle : BaseDatabaseAdapterProvider, IPrincipalAdapterProvider
     {

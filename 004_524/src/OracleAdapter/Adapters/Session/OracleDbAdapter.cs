@@ -4,8 +4,8 @@ namespace TELRARA.Security.Adapters.Oracle.Session
     using System.Data;
     using System.Data.Common;
 
-    using Oracle.DataAccess.Client;
-    using Oracle.DataAccess.Types;
+    using global::Oracle.DataAccess.Client;
+    using global::Oracle.DataAccess.Types;
 
     using TELRARA.Framework.Util;
     using TELRARA.Framework.Service.Adapters.Data;

@@ -14,6 +14,7 @@ using System.Linq;
 using TELRARA.Persistence.Query.Common;
 using Parameter = TELRARA.Framework.Service.Parameters.Parameter;
 using TELRARA.Framework.Service.Adapters.Interfaces;
+using IStoreAdapter = TELRARA.QUAVABEX.Common.Adapters.Interfaces.IStoreAdapter;
 using TELRARA.TenantRegistry.Common.Adapters.Interfaces;
 
 

@@ -4,7 +4,6 @@ using System.Data;
 using TELRARA.QUAVABEX.Common.Adapters.Domain;
 using TELRARA.QUAVABEX.Common.Adapters.Interfaces;
 using TELRARA.QUAVABEX.Common.Domain.Model;
-using TELRARA.QUAVABEX.Common.Domain.Model.Exceptions;
 using TELRARA.QUAVABEX.Common.Domain.Result;
 using TELRARA.QUAVABEX.Exceptions;
 using TELRARA.Config.Common.Domain.Rule;

@@ -9,8 +9,6 @@ using System.Collections;
 using TELRARA.Framework.Reflection;
 using TELRARA.Framework.Security;
 using TELRARA.QUAVABEX.Common.Adapters.Domain;
-using TELRARA.Framework.Service.Diagnostics;
-using TELRARA.Framework.Remoting;
 using TELRARA.QUAVABEX.Common.Domain.Model;
 using TELRARA.QUAVABEX.Common.Domain.Result;
 using TELRARA.Framework.Service.Parameters;

@@ -3,7 +3,6 @@ using System.Xml;
 using System.Collections.Generic;
 
 using TELRARA.Framework.Util;
-using TELRARA.Framework.Service.Scanning;
 using TELRARA.Framework.Service.Adapters.Interfaces;
 
 using TELRARA.QUAVABEX.Common.Adapters.Domain;

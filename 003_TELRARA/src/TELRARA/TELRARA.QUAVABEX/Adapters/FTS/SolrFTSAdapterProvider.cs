@@ -1,7 +1,6 @@
 using System;
 
 using TELRARA.Framework.Util;
-using TELRARA.Framework.Service.Scanning;
 using TELRARA.Framework.Service.Adapters.Interfaces;
 
 using TELRARA.QUAVABEX.Adapters.FTS;

@@ -27,7 +27,6 @@ using Braverex.Localization.Common;
 using Oracle.DataAccess.Client;
 using Oracle.DataAccess.Types;
 
-using TELRARA.QUAVABEX.Common.Adapters.Models;
 
 namespace TELRARA.QUAVABEX.Adapters.Handler
 {

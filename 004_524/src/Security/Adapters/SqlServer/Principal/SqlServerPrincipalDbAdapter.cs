@@ -25,7 +25,7 @@ namespace TELRARA.Security.Adapters.SqlServer.Principal
     
 	using TELRARA.Security.Exceptions;
 
-    using Ecx.Localization.Common;
+    using Braverex.Localization.Common;
 
 	internal class SqlServerDbAdapter : BaseDatabaseAdapter, IPrincipalAdapter
 	{

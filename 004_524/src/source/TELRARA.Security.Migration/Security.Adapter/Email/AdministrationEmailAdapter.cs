@@ -21,7 +21,7 @@ namespace TELRARA.Security.Adapters.Email
         #endregion
 
         #region public methods
-        public void SendMail(AdministrationEmailServerConfiguration configuration, Email message)
+        public void SendMail(AdministrationEmailServerConfiguration configuration, TELRARA.Framework.Email.Domain.Email message)
         {
             ValidationHelper.ValidateNotNullObject(message, "message");
 

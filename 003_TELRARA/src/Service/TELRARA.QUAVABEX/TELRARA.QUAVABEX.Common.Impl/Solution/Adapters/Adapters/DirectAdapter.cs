@@ -258,8 +258,8 @@ namespace TELRARA.QUAVABEX.Adapters.Handler
                 CommandText = sqlCommandText,
                 CommandType = CommandType.Text,
                 Name = command.Name,
-                ParameterCollection = command.ParameterCollection,
-                PlaceholdersCollection = command.PlaceholdersCollection,
+                ParameterCollection = paginatedObjectSelectDataCommand.ParameterCollection,
+                PlaceholdersCollection = paginatedObjectSelectDataCommand.PlaceholdersCollection,
                 ReturnAliases = aliases,
             };
 

@@ -1,0 +1,10 @@
+namespace TELRARA.QUAVABEX.Rules.Common
+{
+	/// <summary>
+	/// A compiled C# rule.
+	/// </summary>
+	public interface IRule
+	{
+		RuleResponse Execute(RuleContext context, RuleRequest request);
+	}
+}

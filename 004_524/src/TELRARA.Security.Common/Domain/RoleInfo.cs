@@ -1,0 +1,36 @@
+using System;
+
+namespace TELRARA.Security.Common.Domain
+{
+    /// <summary>
+    /// A role of a domain.
+    /// </summary>
+    public class RoleInfo
+    {
+        public string Code { get; set; }
+
+        public string LocalCode { get; set; }
+
+        public string Name { get; set; }
+
+        public string Description { get; set; }
+
+        public string AccessSubjectId { get; set; }
+
+        public string Profile { get; set; }
+
+        public string Environment { get; set; }
+
+        public string CreatedBy { get; set; }
+
+        public DateTime? CreatedDate { get; set; }
+
+        public string ModifiedBy { get; set; }
+
+        public DateTime? ModifiedDate { get; set; }
+
+        public string CreatedDateText { get; set; }
+
+        public string ModifiedDateText { get; set; }
+    }
+}
