@@ -1,6 +1,6 @@
 // Stand-in for the TELRARA TenantRegistry platform service (TELRARA.TenantRegistry.Common), which this program calls and does not contain.
 // A domain's configuration is read from the host's appSettings: for each connection string key (*_CONNECTION_STRING)
-// and directory key (*_DIR, *_DIRECTORY_PATH) of Consts, the value of "<domain>.<KEY>" when it is set.
+// and directory key (*_DIR, *_DIRECTORY_PATH) of Consts, the value of "<domain>.<KEY>" when it is set, else of "<KEY>".
 using System.Configuration;
 using System.Reflection;
 using TELRARA.Framework.Service.Adapters.Configuration;
@@ -30,7 +30,7 @@ namespace TELRARA.TenantRegistry.Adapters
                 }
 
                 string key = (string)field.GetValue(null);
-                string value = ConfigurationManager.AppSettings[TenantRegistrySettings.GetDomainKey(domain, key)];
+                string value = ConfigurationManager.AppSettings[TenantRegistrySettings.GetDomainKey(domain, key)] ?? ConfigurationManager.AppSettings[key];
                 if (value != null)
                 {
                     configuration[key] = value;

@@ -12,6 +12,10 @@ namespace TELRARA.Security.Common.Adapters.Interfaces
         string CreateSession(string domain, SessionInfo session);
 
         string[] ClearExpiredSessions(string domain, TimeSpan expPeriod, int maxCount);
+
+        void ValidateSession(string domain, string sid, DateTime? modifiedDate);
+
+        void RemoveSession(string domain, string session);
     }
 
     /// <summary>
