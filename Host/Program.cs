@@ -28,6 +28,9 @@ namespace TELRARA.Host
 
         public static IList<ServiceHost> Start(string baseAddress)
         {
+            // Read the settings before the first request: Mono looks for them in a web configuration when a
+            // service thread asks first.
+            ConfigurationManager.GetSection("appSettings");
             SpringApplicationContext.Initialize();
 
             var factory = new HostFactory();

@@ -112,7 +112,7 @@ namespace TELRARA.Host.Services
                 ValidationHelper.ValidateNotNullString(login, "login");
                 ValidationHelper.ValidateNotNullString(password, "password");
 
-                var domainService = (IDomainService)ServiceInvoker.CreateService("domainService", domain ?? ConfigurationManager.AppSettings["SystemDomain"]);
+                var domainService = (IDomainService)ServiceInvoker.CreateService("domainService", string.IsNullOrEmpty(domain) ? ConfigurationManager.AppSettings["SystemDomain"] : domain);
                 if (string.IsNullOrEmpty(domain))
                 {
                     domain = domainService.GetDomainByLogin(login).Code;
