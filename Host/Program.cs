@@ -5,6 +5,7 @@ using System.ServiceModel;
 using System.ServiceModel.Description;
 using System.ServiceModel.Web;
 using System.Threading;
+using System.Web.Util;
 
 using TELRARA.Framework.Service.CacheManager;
 using TELRARA.Framework.Service.Services;
@@ -28,9 +29,9 @@ namespace TELRARA.Host
 
         public static IList<ServiceHost> Start(string baseAddress)
         {
-            // Read the settings before the first request: Mono looks for them in a web configuration when a
-            // service thread asks first.
-            ConfigurationManager.GetSection("appSettings");
+            // Under Mono, System.Web's first URL encoding reads its httpRuntime section through the web configuration
+            // system, which then takes the place of the program's own (settings, spring): an encoder set beforehand spares it.
+            HttpEncoder.Current = new HttpEncoder();
             SpringApplicationContext.Initialize();
 
             var factory = new HostFactory();

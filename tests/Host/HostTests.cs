@@ -65,18 +65,9 @@ namespace TELRARA.Tests.Host
         private static readonly HttpClient Http = new HttpClient();
         private readonly string baseAddress;
 
-        private static string defaultDomain;
-
         public HostTests(HostProcess host)
         {
             baseAddress = host.BaseAddress;
-            // Read once, before System.Web is loaded: under Mono the settings can't be read after it.
-            defaultDomain = defaultDomain ?? base.GetDefaultDomain();
-        }
-
-        protected override string GetDefaultDomain()
-        {
-            return defaultDomain;
         }
 
         protected override IConfigurationAdapter GetConfigurationAdapter(string domain)
