@@ -38,6 +38,7 @@ namespace TELRARA.Host
             var hosts = new List<ServiceHost>
             {
                 factory.Open(typeof(SecurityWebService), typeof(ISecurityWebService), new Uri(baseAddress + "/security"), true),
+                factory.Open(typeof(QuavabexWebService), typeof(IQuavabexWebService), new Uri(baseAddress + "/quavabex"), true),
                 factory.Open(typeof(CacheManagerService), typeof(ICacheManager), new Uri(baseAddress + "/cache"), false),
             };
             return hosts;

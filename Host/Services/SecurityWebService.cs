@@ -11,7 +11,6 @@ using TELRARA.Framework.Security;
 using TELRARA.Framework.Service.Services;
 using TELRARA.Framework.Spring;
 using TELRARA.Framework.Util;
-using TELRARA.Security.Common.Adapters.Interfaces;
 using TELRARA.Security.Common.Domain;
 using TELRARA.Security.Common.Services;
 using TELRARA.Security.Exceptions;
@@ -41,7 +40,7 @@ namespace TELRARA.Host.Services
     /// with a token ("administration", "authentication", "authorization", "domain", "session").
     /// </summary>
     [ServiceBehavior(InstanceContextMode = InstanceContextMode.PerCall)]
-    public class SecurityWebService : BaseWebService, ISecurityWebService
+    public class SecurityWebService : TokenWebService, ISecurityWebService
     {
         public Stream SignIn(Stream body)
         {
@@ -69,7 +68,7 @@ namespace TELRARA.Host.Services
                 SecurityToken securityToken = GetValidToken(token);
                 try
                 {
-                    GetSessionAdapter(securityToken.Tenant).RemoveSession(securityToken.Tenant, securityToken.Sid);
+                    ServiceInvoker.GetSessionAdapter(securityToken.Tenant).RemoveSession(securityToken.Tenant, securityToken.Sid);
                     securityToken.Delete();
                 }
                 catch (Exception e)
@@ -161,22 +160,6 @@ namespace TELRARA.Host.Services
             {
                 throw new SignInFailedException(e.Message, e);
             }
-        }
-
-        /// <summary>
-        /// The token of the string, loaded from the store, whose session is still open.
-        /// </summary>
-        protected virtual SecurityToken GetValidToken(string token)
-        {
-            SecurityToken securityToken = GetTokenFromString(token);
-            ValidateTenant(GetTenantFromToken(securityToken));
-            GetSessionAdapter(securityToken.Tenant).ValidateSession(securityToken.Tenant, securityToken.Sid, DateTime.Now);
-            return securityToken;
-        }
-
-        private static ISessionAdapter GetSessionAdapter(string domain)
-        {
-            return SpringApplicationContext.Resolve<ISessionAdapterProvider>("sessionAdapterProvider").CreateSessionAdapter(ServiceInvoker.GetConfiguration(domain));
         }
     }
 }

@@ -4,9 +4,11 @@ using System.Reflection;
 
 using Newtonsoft.Json.Linq;
 
+using TELRARA.Framework.Security;
 using TELRARA.Framework.Service.Adapters.Interfaces;
 using TELRARA.Framework.Spring;
 using TELRARA.Framework.Util;
+using TELRARA.Security.Common.Adapters.Interfaces;
 using TELRARA.TenantRegistry.Common.Adapters.Interfaces;
 
 namespace TELRARA.Host.Services
@@ -33,6 +35,19 @@ namespace TELRARA.Host.Services
         {
             ValidationHelper.ValidateNotNullString(domain, "domain");
             return SpringApplicationContext.Resolve<ITenantRegistryConfigurationAdapterProvider>("tenantRegistryConfigurationAdapter").CreateInstallationByDomain(domain);
+        }
+
+        public static ISessionAdapter GetSessionAdapter(string domain)
+        {
+            return SpringApplicationContext.Resolve<ISessionAdapterProvider>("sessionAdapterProvider").CreateSessionAdapter(GetConfiguration(domain));
+        }
+
+        /// <summary>
+        /// Fails unless the session of the token is open; keeps it open.
+        /// </summary>
+        public static void ValidateSession(SecurityToken token)
+        {
+            GetSessionAdapter(token.Tenant).ValidateSession(token.Tenant, token.Sid, DateTime.Now);
         }
 
         /// <summary>
