@@ -1,6 +1,6 @@
 // Stand-in for the TELRARA TenantRegistry platform service (TELRARA.TenantRegistry.Common), which this program calls and does not contain.
 // A domain's configuration is read from the host's appSettings: for each connection string key (*_CONNECTION_STRING)
-// and directory key (*_DIR, *_DIRECTORY_PATH) of Consts, the value of "<domain>.<KEY>" when it is set, else of "<KEY>".
+// directory key (*_DIR, *_DIRECTORY_PATH) and full-text search key (FTS_*) of Consts, the value of "<domain>.<KEY>" when it is set, else of "<KEY>".
 using System.Configuration;
 using System.Reflection;
 using TELRARA.Framework.Service.Adapters.Configuration;
@@ -42,7 +42,7 @@ namespace TELRARA.TenantRegistry.Adapters
 
         private static bool IsDomainKey(string name)
         {
-            return name.EndsWith("_CONNECTION_STRING") || name.EndsWith("_DIR") || name.EndsWith("_DIRECTORY_PATH");
+            return name.EndsWith("_CONNECTION_STRING") || name.EndsWith("_DIR") || name.EndsWith("_DIRECTORY_PATH") || name.StartsWith("FTS_");
         }
     }
 }

@@ -107,6 +107,20 @@ namespace TELRARA.Tests.Host
         }
 
         [Fact]
+        public void A_command_is_executed_with_the_parameters_of_its_request()
+        {
+            string token = SignIn("admin", "admin");
+            string body = new JObject
+            {
+                ["Parameters"] = new JArray(new JObject { ["Name"] = "country", ["Type"] = new JObject { ["SystemType"] = "btype_text" }, ["Value"] = "ES" })
+            }.ToString();
+
+            JObject result = JObject.Parse(Post("quavabex/execute/" + GetDefaultDomain() + "/CustomerCount?token=" + HttpUtility.UrlEncode(token), "application/json", body));
+
+            Assert.Equal(3, (int)result["Items"][0]["Value"]);
+        }
+
+        [Fact]
         public void A_bad_token_and_an_empty_domain_are_answered_with_their_errors()
         {
             JObject badToken = Call("administration/GetUser", "Sid=unknown", new JObject { ["domain"] = GetDefaultDomain(), ["user"] = "admin" });

@@ -7,7 +7,7 @@
 //   <rules directory>/Objects/<object code>.<event code>.xml   a RuleObject: the codes of its rules, in order
 // The rules directory is the provider's constructor argument or, without it, the "Rules" folder
 // (Consts.RESRULES_DIR_NAME) of the domain's TENANT_CONFIGURATION_DIR setting. Either may hold "{0}",
-// replaced by the domain code.
+// replaced by the domain code; a relative one is taken from the application base directory.
 //
 // A rule file, for example:
 //   <Rule>
@@ -58,7 +58,7 @@ namespace TELRARA.Config.Common.Services
 		{
 			ValidationHelper.ValidateNotNullString(rulesDirectory, "rulesDirectory");
 
-			RulesDirectory = rulesDirectory;
+			RulesDirectory = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, rulesDirectory);
 		}
 
 		public Rule GetRule(SecurityToken token, string domain, string versionCode, string ruleCode, bool throwIfNotFound, bool isDesigntime)

@@ -3,7 +3,8 @@
 //
 // The DAL model of a domain is read from one file: the provider's constructor argument or, without it,
 // DALModel.xml in the domain's TENANT_CONFIGURATION_DIR setting. A version's model (design time) is
-// <model directory>/<version code>/<model file name> when present, the runtime model otherwise.
+// <model directory>/<version code>/<model file name> when present, the runtime model otherwise. A relative
+// path is taken from the application base directory.
 // The file is a DALModel serialized with XmlSerializer, for example:
 //   <DALModel>
 //     <Entity Code="Customer" DataObjectName="CUSTOMERS" Key="Id">
@@ -57,7 +58,7 @@ namespace TELRARA.Persistence.Common.Services
 		{
 			ValidationHelper.ValidateNotNullString(modelFile, "modelFile");
 
-			ModelFile = Path.GetFullPath(modelFile);
+			ModelFile = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, modelFile));
 		}
 
 		#region Model

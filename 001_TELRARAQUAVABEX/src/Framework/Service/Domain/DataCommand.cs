@@ -239,7 +239,7 @@ namespace TELRARA.QUAVABEX.Common.Domain.Model
         }
     }
 
-    public class OperationCommand : BaseDataCommand
+    public class OperationCommand : CSharpDataCommand
     {
         private OperationModel operationModelField;
         public OperationModel Model { get { return operationModelField; } set { operationModelField = value; } }

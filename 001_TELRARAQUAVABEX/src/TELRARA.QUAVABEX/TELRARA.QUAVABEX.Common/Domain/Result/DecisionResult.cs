@@ -16,7 +16,7 @@ namespace TELRARA.QUAVABEX.Common.Domain.Result
 		{
 			get
 			{
-				return (bool)Value;
+				return System.Convert.ToBoolean(Value);
 			}
 			set
 			{
