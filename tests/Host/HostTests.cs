@@ -63,6 +63,7 @@ namespace TELRARA.Tests.Host
     public class HostTests : SpringContextFixture, IClassFixture<HostProcess>
     {
         private static readonly HttpClient Http = new HttpClient();
+        private static readonly string AdminPassword = Environment.GetEnvironmentVariable("TELRARA_ADMIN_PASSWORD") ?? "admin";
         private readonly string baseAddress;
 
         public HostTests(HostProcess host)
@@ -78,7 +79,7 @@ namespace TELRARA.Tests.Host
         [Fact]
         public void A_signed_in_token_is_accepted_until_sign_out()
         {
-            string token = SignIn("admin", "admin");
+            string token = SignIn("admin", AdminPassword);
 
             JObject user = Call("administration/GetUser", token, new JObject { ["domain"] = GetDefaultDomain(), ["user"] = "admin" });
             Assert.Equal("admin", (string)user["Result"]["Login"]);
@@ -93,7 +94,7 @@ namespace TELRARA.Tests.Host
         [Fact]
         public void Purging_the_domain_cache_forgets_a_deleted_domain_login()
         {
-            string admin = SignIn("admin", "admin");
+            string admin = SignIn("admin", AdminPassword);
             string login = GetDomainSpecificCode(Guid.NewGuid().ToString("N").Substring(0, 8));
             var byLogin = new JObject { ["login"] = login };
             Call("administration/CreateDomainLogin", admin, new JObject { ["domain"] = GetDefaultDomain(), ["login"] = login, ["loginType"] = 0 });
@@ -109,7 +110,7 @@ namespace TELRARA.Tests.Host
         [Fact]
         public void A_command_is_executed_with_the_parameters_of_its_request()
         {
-            string token = SignIn("admin", "admin");
+            string token = SignIn("admin", AdminPassword);
             string body = new JObject
             {
                 ["Parameters"] = new JArray(new JObject { ["Name"] = "country", ["Type"] = new JObject { ["SystemType"] = "btype_text" }, ["Value"] = "ES" })
@@ -130,7 +131,7 @@ namespace TELRARA.Tests.Host
             Assert.Equal("Wrong login or password.", (string)wrongPassword["ErrorMessage"]);
 
             var exception = Assert.Throws<HttpRequestException>(() =>
-                Post("cache/PurgeDomainCache", "application/json", new JObject { ["Token"] = SignIn("admin", "admin"), ["Domain"] = "" }.ToString()));
+                Post("cache/PurgeDomainCache", "application/json", new JObject { ["Token"] = SignIn("admin", AdminPassword), ["Domain"] = "" }.ToString()));
             Assert.Contains("Domain can't be null", exception.Message);
         }
 
