@@ -27,9 +27,12 @@ namespace TELRARA.Tests.Host
             int port = ((IPEndPoint)listener.LocalEndpoint).Port;
             listener.Stop();
             BaseAddress = "http://127.0.0.1:" + port;
-            Process = System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("mono", "TELRARA.Host.exe " + BaseAddress)
+            // Its own working directory: the QUAVABEX folders of its settings are relative to it, and its cache purges
+            // must not empty those of the tests.
+            string exe = System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "TELRARA.Host.exe");
+            Process = System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("mono", exe + " " + BaseAddress)
             {
-                WorkingDirectory = AppDomain.CurrentDomain.BaseDirectory,
+                WorkingDirectory = System.IO.Directory.CreateDirectory(System.IO.Path.Combine(System.IO.Path.GetTempPath(), "telrara-host-tests")).FullName,
                 UseShellExecute = false
             });
             for (DateTime end = DateTime.Now.AddSeconds(60); ; System.Threading.Thread.Sleep(200))
