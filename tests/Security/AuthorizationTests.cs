@@ -1,4 +1,5 @@
 using System.Linq;
+using TELRARA.Framework.Security;
 using TELRARA.Framework.Service.Exceptions;
 using TELRARA.Security.Common.Domain;
 using TELRARA.Security.Common.Exceptions.AccessObject;
@@ -50,6 +51,25 @@ namespace TELRARA.Tests.Security
             f.Authorization.DeleteAccessSubject(domain, team);
             var ex = Assert.Throws<DbAdapterException>(() => f.Authorization.GetACLByAccessObject(domain, doc2));
             Assert.IsType<AccessObjectNotFoundException>(ex.InnerException);
+        }
+
+        [Fact]
+        public void A_security_token_is_authorized_through_the_authorization_service_of_its_system_domain()
+        {
+            string domain = f.Unique("D"), type = f.Unique("T");
+            f.Sql("INSERT INTO telrara_access_object_type (code, name) VALUES (@p0, 'Document');" +
+                  "INSERT INTO telrara_permission (code, accessobjecttype, name) VALUES (@p1, @p0, 'Read')", type, domain + "_READ");
+            f.Authorization.CreateAccessObject(domain, "ENV", new AccessObjectInfo { Code = domain + "_DOC", AccessObjectType = type, Name = "Doc" });
+            string ann = f.Authorization.CreateAccessSubject(domain, "ENV", new AccessSubjectInfo { Code = f.Unique("ANN"), Type = "1", Name = "Ann" });
+            f.Authorization.UpdateAccess(domain, ann, domain + "_READ", domain + "_DOC", AccessType.Allow);
+
+            var data = new SecurityTokenData { SystemDomain = domain };
+            data.AddAccessSubjectEntry(new AccessSubjectEntry(ann, AccessSubjectType.User, "ann", "Ann"));
+            var token = new SecurityToken(f.Unique("SID"), data);
+
+            Assert.True(token.IsAuthorized(domain, "DOC", "READ"));
+            Assert.False(token.IsAuthorized(domain, "DOC", "WRITE"));
+            Assert.Equal(new[] { "DOC" }, token.GetAuthorized(domain, new[] { "DOC", "OTHER" }, "READ"));
         }
     }
 }
