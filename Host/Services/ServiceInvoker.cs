@@ -59,11 +59,11 @@ namespace TELRARA.Host.Services
             ValidationHelper.ValidateNotNullString(methodName, "methodName");
             arguments = arguments ?? new JObject();
 
+            // The overload that takes every argument given, with the fewest parameters left to their defaults.
             MethodInfo method = service.GetType().GetMethods(BindingFlags.Public | BindingFlags.Instance)
                 .Where(m => string.Equals(m.Name, methodName, StringComparison.OrdinalIgnoreCase) && m.DeclaringType != typeof(object))
-                .Where(m => m.GetParameters().All(p => p.IsOut || p.IsOptional || arguments[p.Name] != null || given.Any(g => p.ParameterType.IsInstanceOfType(g))))
-                .OrderByDescending(m => m.GetParameters().Count(p => arguments[p.Name] != null))
-                .ThenBy(m => m.GetParameters().Length)
+                .Where(m => arguments.Properties().All(a => m.GetParameters().Any(p => p.Name == a.Name)))
+                .OrderBy(m => m.GetParameters().Count(p => !p.IsOut && arguments[p.Name] == null && !given.Any(g => p.ParameterType.IsInstanceOfType(g))))
                 .FirstOrDefault();
             if (method == null)
             {
@@ -82,7 +82,8 @@ namespace TELRARA.Host.Services
                 }
                 else if (!p.IsOut)
                 {
-                    values[i] = given.FirstOrDefault(g => type.IsInstanceOfType(g)) ?? (p.IsOptional ? p.DefaultValue : null);
+                    values[i] = given.FirstOrDefault(g => type.IsInstanceOfType(g))
+                        ?? (p.IsOptional ? p.DefaultValue : type.IsValueType ? Activator.CreateInstance(type) : null);
                 }
             }
 
