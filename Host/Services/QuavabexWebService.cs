@@ -56,7 +56,6 @@ namespace TELRARA.Host.Services
         {
             try
             {
-                ValidateToken(token);
                 SecurityToken securityToken = GetValidToken(token);
                 JObject arguments = GetParamsFromStreamOrDefault<JObject>(body) ?? new JObject();
                 string domain = (string)arguments["domain"] ?? securityToken.Tenant;

@@ -64,7 +64,6 @@ namespace TELRARA.Host.Services
         {
             try
             {
-                ValidateToken(token);
                 SecurityToken securityToken = GetValidToken(token);
                 try
                 {
@@ -88,7 +87,6 @@ namespace TELRARA.Host.Services
         {
             try
             {
-                ValidateToken(token);
                 SecurityToken securityToken = GetValidToken(token);
                 object target = ServiceInvoker.CreateService(service + "Service", securityToken.Tenant);
                 JObject arguments = GetParamsFromStreamOrDefault<JObject>(body);
