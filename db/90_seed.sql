@@ -8,3 +8,10 @@ SELECT v_errorcode FROM telrara_createauthuser(v_domain => 'SYSTEM', v_login => 
 SELECT v_errorcode FROM telrara_createuser(v_domain => 'SYSTEM', v_code => 'admin', v_name => 'Administrator',
     v_createddate => localtimestamp, v_createdby => 'setup', v_modifieddate => localtimestamp, v_modifiedby => 'setup',
     v_status => 1, v_profile => NULL, v_login => 'admin', v_source => 0, v_issystem => 1, v_envid => NULL) \gset
+-- The permissions that authorization grants ("read", "write"); no public call creates one.
+SELECT v_errorcode FROM telrara_createpermission(v_domain => 'SYSTEM', v_code => 'read', v_accessobjecttypecode => NULL,
+    v_name => 'Read', v_createddate => localtimestamp, v_createdby => 'setup', v_modifieddate => localtimestamp,
+    v_modifiedby => 'setup', v_localcode => NULL, v_envid => NULL) \gset
+SELECT v_errorcode FROM telrara_createpermission(v_domain => 'SYSTEM', v_code => 'write', v_accessobjecttypecode => NULL,
+    v_name => 'Write', v_createddate => localtimestamp, v_createdby => 'setup', v_modifieddate => localtimestamp,
+    v_modifiedby => 'setup', v_localcode => NULL, v_envid => NULL) \gset

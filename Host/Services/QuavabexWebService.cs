@@ -31,6 +31,8 @@ namespace TELRARA.Host.Services
     [ServiceBehavior(InstanceContextMode = InstanceContextMode.PerCall)]
     public class QuavabexWebService : TokenWebService, IQuavabexWebService
     {
+        private static readonly string[] Services = { "data", "fts" };
+
         public Stream Execute(string domain, string command, string token, Stream body)
         {
             try
@@ -59,7 +61,7 @@ namespace TELRARA.Host.Services
                 SecurityToken securityToken = GetValidToken(token);
                 JObject arguments = GetParamsFromStreamOrDefault<JObject>(body) ?? new JObject();
                 string domain = (string)arguments["domain"] ?? securityToken.Tenant;
-                object target = ServiceInvoker.CreateService(service + "Service", domain);
+                object target = ServiceInvoker.CreateService(Services, service, domain);
                 return SendRequestToJsonStream(ServiceInvoker.Invoke(target, method, arguments, securityToken));
             }
             catch (Exception e)

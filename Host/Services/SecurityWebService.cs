@@ -42,6 +42,8 @@ namespace TELRARA.Host.Services
     [ServiceBehavior(InstanceContextMode = InstanceContextMode.PerCall)]
     public class SecurityWebService : TokenWebService, ISecurityWebService
     {
+        private static readonly string[] Services = { "administration", "authentication", "authorization", "domain", "session" };
+
         public Stream SignIn(Stream body)
         {
             try
@@ -88,7 +90,7 @@ namespace TELRARA.Host.Services
             try
             {
                 SecurityToken securityToken = GetValidToken(token);
-                object target = ServiceInvoker.CreateService(service + "Service", securityToken.Tenant);
+                object target = ServiceInvoker.CreateService(Services, service, securityToken.Tenant);
                 JObject arguments = GetParamsFromStreamOrDefault<JObject>(body);
                 return SendRequestToJsonStream(ServiceInvoker.Invoke(target, method, arguments, securityToken));
             }

@@ -4,6 +4,8 @@ using System.Reflection;
 
 using Newtonsoft.Json.Linq;
 
+using Spring.Objects.Factory;
+
 using TELRARA.Framework.Security;
 using TELRARA.Framework.Service.Adapters.Interfaces;
 using TELRARA.Framework.Spring;
@@ -29,6 +31,19 @@ namespace TELRARA.Host.Services
             IConfigurationAdapter configuration = GetConfiguration(domain);
             MethodInfo create = provider.GetType().GetMethod("Create", new[] { typeof(IConfigurationAdapter) });
             return create == null ? provider : create.Invoke(provider, new object[] { configuration });
+        }
+
+        /// <summary>
+        /// Creates the service "{service}Service" when <paramref name="services"/> names it; other services are unknown.
+        /// </summary>
+        public static object CreateService(string[] services, string service, string domain)
+        {
+            if (!services.Contains(service))
+            {
+                throw new NoSuchObjectDefinitionException(service + "Service");
+            }
+
+            return CreateService(service + "Service", domain);
         }
 
         public static IConfigurationAdapter GetConfiguration(string domain)

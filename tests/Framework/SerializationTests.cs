@@ -45,6 +45,8 @@ namespace TELRARA.Tests.Framework
 
             Assert.Contains("new Date(", json);
             Assert.Equal(when, back["When"].ToUniversalTime());
+            json = JsonHelper.SerializeToJsonWithTypeNames(new Dictionary<string, DateTime> { { "When", when } });
+            Assert.Equal(when, JsonHelper.DeserializeWithTypeNames<Dictionary<string, DateTime>>(json)["When"].ToUniversalTime());
         }
 
         [Fact]

@@ -86,9 +86,14 @@ namespace TELRARA.Tests.Host
 
             JObject user = Call("administration/GetUser", token, new JObject { ["domain"] = GetDefaultDomain(), ["user"] = "admin" });
             Assert.Equal("admin", (string)user["Result"]["Login"]);
+            string code = Guid.NewGuid().ToString("N");
+            Call("authorization/CreateAccessObject", token, new JObject { ["domain"] = GetDefaultDomain(), ["environment"] = "main", ["obj"] = new JObject { ["Code"] = code } });
+            Call("authorization/CreateAccessSubject", token, new JObject { ["domain"] = GetDefaultDomain(), ["environment"] = "main", ["obj"] = new JObject { ["Code"] = code, ["Type"] = "1" } });
+            Call("authorization/UpdateAccess", token, new JObject { ["domain"] = GetDefaultDomain(), ["accessSubject"] = code, ["permission"] = "read", ["accessObject"] = code, ["accessType"] = "Allow" });
             JObject authorized = Call("authorization/IsAuthorized", token,
-                new JObject { ["domain"] = GetDefaultDomain(), ["subjects"] = new JArray("nobody"), ["obj"] = "o", ["permission"] = "p" });
-            Assert.False((bool)authorized["Result"]);
+                new JObject { ["domain"] = GetDefaultDomain(), ["subjects"] = new JArray(code), ["obj"] = code, ["permission"] = "read" });
+            Assert.True((bool)authorized["Result"]);
+            Assert.Equal("No object named 'emailService' is defined.", (string)Call("email/SendEmail", token, new JObject())["ErrorMessage"]);
 
             Assert.True((bool)Call("signout", token, null)["Result"]);
             Assert.Equal(500, (int)Call("administration/GetUser", token, new JObject { ["domain"] = GetDefaultDomain(), ["user"] = "admin" })["ErrorCode"]);

@@ -30,8 +30,10 @@ namespace TELRARA.Tests.Quavabex
     [Collection("Quavabex")]
     public class ServiceTests
     {
-        [Fact]
-        public void Async_request_goes_out_as_a_message_and_its_execution_posts_the_result_to_the_callback()
+        [Theory]
+        [InlineData(CallbackType.Json)]
+        [InlineData(CallbackType.Xml)]
+        public void Async_request_goes_out_as_a_message_and_its_execution_posts_the_result_to_the_callback(CallbackType callbackType)
         {
             string country = "A" + Guid.NewGuid().ToString("N").Substring(0, 8);
             var probe = new TcpListener(IPAddress.Loopback, 0);
@@ -46,7 +48,7 @@ namespace TELRARA.Tests.Quavabex
                 var token = Q.Token();
                 token.Persist();
                 var service = Q.DataService();
-                service.ExecuteAsync(token, Q.Domain, "CustomerCount", Q.Parameters("country", country), "http://127.0.0.1:" + port + "/callback/", "data", "status", CallbackType.Json, HTTPMethod.Post);
+                service.ExecuteAsync(token, Q.Domain, "CustomerCount", Q.Parameters("country", country), "http://127.0.0.1:" + port + "/callback/", "data", "status", callbackType, HTTPMethod.Post);
 
                 // The consumer of the message: reads the request back and ends the execution.
                 string file = Directory.GetFiles("/tmp/telrara/quavabex/messages", "*.json").Single(f => File.ReadAllText(f).Contains(country));
@@ -90,7 +92,7 @@ namespace TELRARA.Tests.Quavabex
             var service = SpringApplicationContext.Resolve<IFTSServiceProvider>("ftsService").Create(configuration);
 
             string sid;
-            Assert.True(service.Search(Q.Token(), Q.Domain, word, out sid));
+            Assert.True(service.Search(Q.Token(), Q.Domain, "R&D " + word, out sid));
 
             var ids = Q.Single<ReaderResult>(Q.DataService().Execute(Q.Token(), Q.Domain, new[] { Q.Reader("SELECT value FROM fts_sessiondata WHERE code = '" + sid + "' ORDER BY value") }, Q.Parameters()));
             Assert.Equal(new[] { id + "-1", id + "-2" }, Q.Column(ids.Primary, "VALUE"));

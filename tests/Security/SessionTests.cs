@@ -24,6 +24,7 @@ namespace TELRARA.Tests.Security
             Assert.NotEqual(old, fresh);
 
             Assert.Equal(new[] { old }, f.Sessions.ClearExpiredSessions(domain, TimeSpan.FromHours(1), 10));
+            Assert.Empty(f.Sessions.ClearExpiredSessions(domain, TimeSpan.FromHours(1), 10));
         }
     }
 }

@@ -173,6 +173,7 @@ namespace TELRARA.Framework.Util
             new JsonSerializerSettings
             {
                 TypeNameHandling = TypeNameHandling.Objects,
+                Converters = { new JavaScriptDateTimeConverter() },
             }
             );
         }

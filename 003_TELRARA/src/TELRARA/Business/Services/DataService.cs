@@ -286,7 +286,7 @@ namespace TELRARA.QUAVABEX.Services
 					DataCommand selectCommand = storeAdapter.GetDataCommand(token, domain, String.Empty, commandName);
 
 					BaseResult result = this.DoExecute(token, domain, new DataCommand[] { selectCommand }, parameters);
-					String data = result.ToString();
+					String data = result.ToXml().ToString();
 					if (callbackDataType == CallbackType.Json)
 					{
 						data = JsonHelper.SerializeToJson(result);

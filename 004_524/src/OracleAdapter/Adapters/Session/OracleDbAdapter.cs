@@ -246,6 +246,8 @@ namespace TELRARA.Security.Adapters.Oracle.Session
                     catch (Exception){}
 
                     if (!string.IsNullOrEmpty(sidCSV)) return sidCSV.Split(new string[]{ ","}, StringSplitOptions.RemoveEmptyEntries);
+
+                    return new string[0];
                 }
 
                 throw new SessionDbAdapterException(result);

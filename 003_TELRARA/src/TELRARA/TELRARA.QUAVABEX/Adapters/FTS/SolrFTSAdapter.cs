@@ -85,7 +85,7 @@ namespace TELRARA.QUAVABEX.Adapters.FTS
         {
             ValidationHelper.ValidateNotNullString(q, "query");
 
-            return Configuration.SelectQuery.Replace("@QUERY@", q).Replace("@START@", start.ToString()).Replace("@ROWS@", rows.ToString());
+            return Configuration.SelectQuery.Replace("@QUERY@", Uri.EscapeDataString(q)).Replace("@START@", start.ToString()).Replace("@ROWS@", rows.ToString());
         }
 
         protected XmlDocument ExecuteSearch(string query)
