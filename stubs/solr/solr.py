@@ -2,8 +2,8 @@
 # Stand-in for Apache Solr, which cannot run here: a small HTTP server, python3 standard library only, that answers
 # the select calls of the QUAVABEX SolrFTSAdapter (GET <core>/select/?q=...&start=...&rows=..., XML response with
 # /response/result/@numFound and /response/result/doc/str[@name="id"]) over the documents it was given.
-# Documents are given as a JSON array of objects (each with an "id"), POSTed to <core>/update (or <core>/update/json)
-# or read at start from the file named by --docs. A document with the id of an earlier one replaces it.
+# Documents are given as a JSON array of objects (each with an "id"), POSTed to <core>/update. A document with the
+# id of an earlier one replaces it.
 # Queries: space-separated terms, any of which may match (Solr's default OR); a term is "field:value" or "value"
 # (any field), "*:*" matches every document; a value ending in "*" matches as a prefix; comparisons ignore case
 # and match whole words of the field's text.
@@ -98,7 +98,7 @@ class Handler(BaseHTTPRequestHandler):
 
     def do_POST(self):
         path = urlparse(self.path).path.rstrip("/")
-        if not (path.endswith("/update") or path.endswith("/update/json")):
+        if not path.endswith("/update"):
             return self.reply(404, "not found\n", "text/plain")
         length = int(self.headers.get("Content-Length", "0"))
         try:
@@ -115,11 +115,7 @@ def main():
     parser = argparse.ArgumentParser(description="Solr stand-in answering SolrFTSAdapter's select calls")
     parser.add_argument("--host", default="127.0.0.1")
     parser.add_argument("--port", type=int, default=8983)
-    parser.add_argument("--docs", help="JSON file of documents to start with")
     options = parser.parse_args()
-    if options.docs:
-        with open(options.docs, encoding="utf-8") as f:
-            add(json.load(f))
     ThreadingHTTPServer((options.host, options.port), Handler).serve_forever()
 
 

@@ -4,9 +4,9 @@ using System.Data;
 using System.IO;
 using System.Linq;
 using Newtonsoft.Json;
-using Oracle.DataAccess.Client;
 using TELRARA.Audit.Common.Domain.Message;
 using TELRARA.Framework.Exceptions;
+using TELRARA.Framework.Service.Exceptions;
 using TELRARA.QUAVABEX.Common.Domain.Model;
 using TELRARA.QUAVABEX.Exceptions;
 using Xunit;
@@ -48,7 +48,7 @@ namespace TELRARA.Tests.Quavabex
 
             var error = Fails(Q.Sql("SELECT COUNT(*) FROM qv_nothing"), "marker", marker);
 
-            Assert.Equal(942, Q.Cause<OracleException>(error).Number);
+            Assert.Contains("qv_nothing", Q.Cause<DbAdapterException>(error).InnerException.Message);
             var audited = JsonConvert.DeserializeObject<ExecuteRuleMessage>(Directory.GetFiles(Path.Combine("/tmp/telrara/quavabex/audit", Q.Domain), "*.json")
                 .Select(File.ReadAllText).Single(t => t.Contains(marker)));
             Assert.False(audited.Rule.Success);

@@ -1,7 +1,7 @@
 using System;
 using System.Linq;
-using Oracle.DataAccess.Client;
 using TELRARA.QUAVABEX.Common.Domain.Result;
+using TELRARA.QUAVABEX.Exceptions;
 using Xunit;
 
 namespace TELRARA.Tests.Quavabex
@@ -42,7 +42,7 @@ namespace TELRARA.Tests.Quavabex
             string clash = "[{'entity':'Customer','action':'Add','key':" + (id + 2) + ",'attributes':{'Name':'Kappa','Country':'" + country + "'}},"
                 + "{'entity':'Customer','action':'Add','key':" + id + ",'attributes':{'Name':'Lambda','Country':'" + country + "'}}]";
             var error = Assert.ThrowsAny<Exception>(() => Q.Execute("SaveCustomers", "objects", clash));
-            Assert.Equal(1, Q.Cause<OracleException>(error).Number);
+            Assert.Contains("duplicate key", Q.Cause<RuleAdapterException>(error).InnerException.Message);
             Assert.Equal(new[] { "Iota" }, names());
         }
     }

@@ -192,7 +192,7 @@ namespace Oracle.DataAccess.Client
                 }
                 else if (cursors != null)
                 {
-                    throw new OracleException(6550, string.Format("function {0} has no OUT parameter named {1}", CommandText, parameter.PgName), null);
+                    throw new OracleException(string.Format("function {0} has no OUT parameter named {1}", CommandText, parameter.PgName), null);
                 }
 
                 if (cursors != null && parameter.OracleDbType == OracleDbType.RefCursor)
@@ -220,7 +220,7 @@ namespace Oracle.DataAccess.Client
 
         /// <summary>
         /// The dbms_sql parse block: PREPARE the :v_sql statement (inside a savepoint when a transaction is open)
-        /// and set :v_Result (1 valid, 0 not), :v_ErrorCode (SQLCODE) and :v_ErrorMessage (SQLERRM).
+        /// and set :v_Result (1 valid, 0 not), :v_ErrorCode (the SQLSTATE) and :v_ErrorMessage (the message).
         /// </summary>
         private void ExecuteParseBlock()
         {
@@ -232,8 +232,8 @@ namespace Oracle.DataAccess.Client
             if (string.IsNullOrWhiteSpace(sql))
             {
                 result = 0;
-                code = "-900";
-                message = new OracleException(900, "invalid SQL statement", null).Message;
+                code = "42601";
+                message = "invalid SQL statement";
             }
             else if (OracleSql.IsPreparable(sql))
             {
@@ -253,10 +253,9 @@ namespace Oracle.DataAccess.Client
                     // The types of unbound placeholders are not known at parse time: not an error of the statement.
                     if (binds == 0 || (ex.SqlState != "42P18" && ex.SqlState != "42725"))
                     {
-                        OracleException error = OracleException.From(ex);
                         result = 0;
-                        code = "-" + error.Number;
-                        message = error.Message;
+                        code = ex.SqlState;
+                        message = ex.MessageText;
                     }
                 }
             }

@@ -119,7 +119,7 @@ namespace Oracle.DataAccess.Types
 
         public OracleDataReader GetDataReader()
         {
-            if (rows == null) throw new OracleException(1001, "invalid cursor", null);
+            if (rows == null) throw new OracleException("invalid cursor", null);
             return new OracleDataReader(new[] { rows });
         }
     }

@@ -2,15 +2,13 @@
 using System;
 using System.Configuration;
 using System.IO;
-using System.Reflection;
 using System.Text;
 using System.Xml;
 
 namespace Spring.Core.IO
 {
     /// <summary>
-    /// A resource named by uri: config://section/path, file://path (relative to the application base directory)
-    /// or assembly://AssemblyName/Namespace/FileName (a manifest resource).
+    /// A resource named by uri: config://section/path or file://path (relative to the application base directory).
     /// </summary>
     internal class UriResource : IResource
     {
@@ -42,29 +40,7 @@ namespace Spring.Core.IO
                     return new MemoryStream(Encoding.UTF8.GetBytes(section.OuterXml));
                 }
 
-                if (uri.StartsWith("assembly://", StringComparison.OrdinalIgnoreCase))
-                {
-                    string[] parts = uri.Substring("assembly://".Length).Split('/');
-                    if (parts.Length != 3)
-                    {
-                        throw new ArgumentException("Expected assembly://AssemblyName/Namespace/FileName, got '" + uri + "'.");
-                    }
-
-                    Stream stream = Assembly.Load(parts[0]).GetManifestResourceStream(parts[1] + "." + parts[2]);
-                    if (stream == null)
-                    {
-                        throw new FileNotFoundException("No manifest resource for '" + uri + "'.");
-                    }
-
-                    return stream;
-                }
-
                 string path = uri.StartsWith("file://", StringComparison.OrdinalIgnoreCase) ? uri.Substring("file://".Length) : uri;
-                if (path.StartsWith("~/"))
-                {
-                    path = path.Substring(2);
-                }
-
                 return File.OpenRead(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, path));
             }
         }
