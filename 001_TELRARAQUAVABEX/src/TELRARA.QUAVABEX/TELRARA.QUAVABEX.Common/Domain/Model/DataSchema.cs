@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 
@@ -6,6 +7,7 @@ namespace TELRARA.QUAVABEX.Common.Domain.Model
 	/// <summary>
 	/// Represents a schema
 	/// </summary>
+	[Serializable]
 	public class DataSchema
 	{
 		private DataMetaCollection dataMetasField;
