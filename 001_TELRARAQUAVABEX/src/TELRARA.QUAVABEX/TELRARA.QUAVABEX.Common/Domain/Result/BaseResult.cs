@@ -92,7 +92,7 @@ namespace TELRARA.QUAVABEX.Common.Domain.Result
 		{
 			if (value == null)
 			{
-				element.SetValue(new XElement(name));
+				element.Add(new XElement(name));
 			}
 			else
 			{
