@@ -91,8 +91,14 @@ namespace TELRARA.QUAVABEX.Common.Domain.Result
 			else
 			{
 				AppendLeftBracket(sb);
+				bool first = true;
 				foreach (BaseResult item in Items)
 				{
+					if (!first)
+					{
+						AppendComa(sb);
+					}
+					first = false;
 					item.RenderJson(sb);
 				}
 				AppendRightBracket(sb);
