@@ -283,7 +283,7 @@ namespace TELRARA.Framework.Service.Services
             settings.OmitXmlDeclaration = false;
             settings.Indent = false;
 
-            using (XmlWriter writer = XmlWriter.Create(sb, settings))
+            using (XmlWriter writer = XmlWriter.Create(new Utf8StringWriter(sb), settings))
             {
                 ds.WriteTo(writer);
             }
@@ -459,6 +459,16 @@ namespace TELRARA.Framework.Service.Services
         }
 
         private static readonly Regex regexDate = new Regex(@"""(\d{4})-(\d{2})-(\d{2})T(\d{2}):(\d{2}):(\d{2})[+-](\d{2}):(\d{2})""");
+
+        private sealed class Utf8StringWriter : StringWriter
+        {
+            public Utf8StringWriter(StringBuilder sb) : base(sb) { }
+
+            public override Encoding Encoding
+            {
+                get { return Encoding.UTF8; }
+            }
+        }
 
         /// <summary>
         /// Determina si el key está entre los QueryParameters o en los ValueQueryVariables del servicio
