@@ -186,11 +186,19 @@ namespace TELRARA.Framework.Service.Parameters
 
             paramValues["SECURITY_TOKEN"] = paramValues["TOKEN_URLENCODED"];
 
-            var stp = new SecurityTokenProxy(token.Tenant, token.Login, token.Sid,
-                                             token.UserAccessSubject.AccessSubject);
-            var stpToken = stp.GetSecurityTokenAsString();
-            paramValues["TOKEN_PROXY"] = stpToken;
-            paramValues["TOKEN_PROXY_URLENCODED"] = HttpUtility.UrlEncode(stpToken);
+            try
+            {
+                var stp = new SecurityTokenProxy(token.Tenant, token.Login, token.Sid,
+                                                 token.UserAccessSubject.AccessSubject);
+                var stpToken = stp.GetSecurityTokenAsString();
+                paramValues["TOKEN_PROXY"] = stpToken;
+                paramValues["TOKEN_PROXY_URLENCODED"] = HttpUtility.UrlEncode(stpToken);
+            }
+            catch
+            {
+                paramValues["TOKEN_PROXY"] = string.Empty;
+                paramValues["TOKEN_PROXY_URLENCODED"] = string.Empty;
+            }
 
             try
             {
