@@ -72,7 +72,7 @@ namespace TELRARA.Framework.Service.Content
     /// <returns></returns>
     public RawContent GetAsRawContent()
     {
-      return new RawContent(this.ContentType, System.Text.Encoding.UTF8.GetBytes(Body));
+      return new RawContent(this.ContentType, System.Text.Encoding.UTF8.GetBytes(Body ?? string.Empty));
     }
   }
 }
