@@ -243,6 +243,7 @@ namespace TELRARA.Framework.Service.Adapters.Data {
 				transactionField = null;
 			}
 			finally {
+				transactionField = null;
 				if ( connectionField != null ) {
 					connectionField.Close( );
 					connectionField.Dispose( );
@@ -272,6 +273,7 @@ namespace TELRARA.Framework.Service.Adapters.Data {
 				ConnectionsCount--;
 			}
 			finally {
+				transactionField = null;
 				if ( connectionField != null ) {
 					connectionField.Close( );
 					connectionField.Dispose( );
@@ -312,7 +314,7 @@ namespace TELRARA.Framework.Service.Adapters.Data {
 				                LocManager.LogsDebug.D2200002,
 				                GetConnectionStringWithoutPassword(connectionString));
 				connectionField                  = CreateConnection( );
-				connectionField.ConnectionString = Configuration.ConnectionString;
+				connectionField.ConnectionString = connectionString;
 			}
 
 			LogHelper.Debug(Logger,
@@ -683,7 +685,7 @@ namespace TELRARA.Framework.Service.Adapters.Data {
 		/// <returns></returns>
 		public virtual DbCommand GetSqlStringCommand(string query) {
 			return GetSqlStringCommand(query,
-			                           null);
+			                           new Parameter[0]);
 		}
 
 		/// <summary>
