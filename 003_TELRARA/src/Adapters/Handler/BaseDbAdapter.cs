@@ -308,7 +308,7 @@ namespace TELRARA.QUAVABEX.Adapters.Handler
             }
             else if (command is ScalarSqlDataCommand)
             {
-                paginatedCommand = new NonQuerySqlDataCommand
+                paginatedCommand = new ScalarSqlDataCommand
                 {
                     CommandText = command.CommandText,
                     CommandType = command.CommandType,
@@ -322,6 +322,7 @@ namespace TELRARA.QUAVABEX.Adapters.Handler
                 paginatedCommand = new ReaderSqlDataCommand
                 {
                     CommandText = command.CommandText,
+                    ReturnAliases = command.ReturnAliases,
                     CommandType = command.CommandType,
                     Name = command.Name,
                     Code = command.Code,
@@ -600,7 +601,7 @@ namespace TELRARA.QUAVABEX.Adapters.Handler
                     string placeholder = ":" + param.Name;
 
                     int indexStart = command.CommandText.IndexOf(placeholder, StringComparison.InvariantCultureIgnoreCase);
-                    if (indexStart > -1)
+                    while (indexStart > -1)
                     {
                         int indexEnd = indexStart + placeholder.Length;
                         if (indexEnd < command.CommandText.Length)
@@ -609,12 +610,15 @@ namespace TELRARA.QUAVABEX.Adapters.Handler
                             if (!Char.IsLetterOrDigit(tmp) && tmp != '_')
                             {
                                 parameters.Add(param);
+                                break;
                             }
                         }
                         else
                         {
                             parameters.Add(param);
+                            break;
                         }
+                        indexStart = command.CommandText.IndexOf(placeholder, indexEnd, StringComparison.InvariantCultureIgnoreCase);
                     }
                 }
 
