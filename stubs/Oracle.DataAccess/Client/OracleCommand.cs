@@ -112,7 +112,7 @@ namespace Oracle.DataAccess.Client
                 foreach (OracleParameter parameter in parameters)
                 {
                     if (parameter.IsInput) command.Parameters.Add(parameter.ToNpgsql());
-                    else outputs = true;
+                    if (parameter.Direction != ParameterDirection.Input) outputs = true;
                 }
                 var tables = new List<DataTable>();
                 if (!wantRows && !outputs)

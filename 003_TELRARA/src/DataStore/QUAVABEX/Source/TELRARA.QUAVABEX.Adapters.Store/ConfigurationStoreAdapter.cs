@@ -561,7 +561,7 @@ namespace TELRARA.QUAVABEX.Adapters.Store
 									: null,
 									item.Behavior == RuleParameterBehavior.In
 									? System.Data.ParameterDirection.Input
-									: System.Data.ParameterDirection.Output,
+									: System.Data.ParameterDirection.InputOutput,
 									this.ExtractValue(item.ParameterValue))
 							{
 								IsNullable = !item.IsRequired,
