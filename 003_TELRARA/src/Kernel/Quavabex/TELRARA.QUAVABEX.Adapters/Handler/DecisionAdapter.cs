@@ -337,6 +337,11 @@ namespace TELRARA.QUAVABEX.Adapters.Handler
                     var parameterMap = new Dictionary<Parameter, Expression>();
                     foreach (var item in variant.ParameterMap)
                     {
+                        if (!addedParameterNames.Contains(item.Key.Name))
+                        {
+                            continue;
+                        }
+
                         var type = row[GetTypeAttributeName(item.Key.Name)];
 
                         ConditionParameterType argeTypeParam = ConvertHelper.SafeObjectToEnum(type, default(ConditionParameterType));
