@@ -99,6 +99,10 @@ namespace TELRARA.QUAVABEX.Adapters.Handler
 		{
 			var sb = new StringBuilder();
 			var usings = CompileHelper.GetUsingDefault().ToList();
+			if (additionalUsings != null)
+			{
+				usings.AddRange(additionalUsings.Where(x => !usings.Contains(x)).ToList());
+			}
 			usings.ForEach(x => sb.AppendFormat("using {0};\n", x));
 			sb.AppendFormat("namespace {0} {{\n", ns);
 			sb.AppendFormat("  public class {0} : System.MarshalByRefObject, IRule {{\n", className);
