@@ -292,8 +292,14 @@ namespace TELRARA.QUAVABEX.Services
 						data = JsonHelper.SerializeToJson(result);
 					}
 					Dictionary<string, string> dict = new Dictionary<string, string>();
-					dict[dataParamName] = data;
-					dict[statusParamName] = "true";
+					if (dataParamName != null)
+					{
+						dict[dataParamName] = data;
+					}
+					if (statusParamName != null)
+					{
+						dict[statusParamName] = "true";
+					}
 
 					if (!string.IsNullOrEmpty(asyncCallback))
 					{
@@ -303,8 +309,14 @@ namespace TELRARA.QUAVABEX.Services
 				catch (Exception ex)
 				{
 					Dictionary<String, string> dict = new Dictionary<string, string>();
-					dict[dataParamName] = ex.ToString();
-					dict[statusParamName] = "false";
+					if (dataParamName != null)
+					{
+						dict[dataParamName] = ex.ToString();
+					}
+					if (statusParamName != null)
+					{
+						dict[statusParamName] = "false";
+					}
 
 					if (!string.IsNullOrEmpty(asyncCallback))
 					{
