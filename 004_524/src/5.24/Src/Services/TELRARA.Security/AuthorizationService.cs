@@ -67,7 +67,10 @@ namespace TELRARA.Security.Services
       {
         IAuthorizationAdapter authorizationAdapter = this.GetAuthorizationAdapter();
         if (string.IsNullOrEmpty(obj.Code))
-          this.UpdateCode(obj.Code, obj.LocalCode, environment);
+        {
+          obj.LocalCode = this.GenerateCode();
+          obj.Code = environment + "_" + obj.LocalCode;
+        }
         return authorizationAdapter.CreateAccessObject(domain, environment, obj);
       }
       catch (Exception ex)
@@ -107,7 +110,10 @@ namespace TELRARA.Security.Services
       {
         IAuthorizationAdapter authorizationAdapter = this.GetAuthorizationAdapter();
         if (string.IsNullOrEmpty(obj.Code))
-          this.UpdateCode(obj.Code, obj.LocalCode, environment);
+        {
+          obj.LocalCode = this.GenerateCode();
+          obj.Code = environment + "_" + obj.LocalCode;
+        }
         return authorizationAdapter.CreateAccessSubject(domain, environment, obj);
       }
       catch (Exception ex)
