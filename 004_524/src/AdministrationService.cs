@@ -999,7 +999,8 @@ namespace TELRARA.Security.Services
                 IPrincipalAdapter principalAdapter = GetPrincipalAdapter();
                 if (string.IsNullOrEmpty(info.Code))
                 {
-                    UpdateCode(info.Code, info.LocalCode, environment);
+                    info.LocalCode = GenerateCode();
+                    info.Code = environment + "_" + info.LocalCode;
                 }
                 return principalAdapter.CreateRole(domain, environment, info);
             }
