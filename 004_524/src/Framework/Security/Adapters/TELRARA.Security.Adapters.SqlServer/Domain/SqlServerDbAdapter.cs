@@ -435,17 +435,23 @@ namespace TELRARA.Security.Adapters.SqlServer.Domain
             try
             {
                 DbDataReader reader = cmd.ExecuteReader();
+                DomainInfo result = null;
+                if (reader != null)
+                {
+                    if (reader.Read())
+                    {
+                        result = CreateDomainFromReader(reader);
+                    }
+                    reader.Close();
+                }
                 int errorResult = ConvertHelper.SafeObjectToInt(returnParam.Value);
                 if (errorResult == 0)
                 {
-                    if (reader != null && (reader as SqlDataReader).HasRows)
+                    if (result == null)
                     {
-                        if (!reader.Read())
-                        {
-                            throw new DomainNotFoundException(domain);
-                        }
-                        return CreateDomainFromReader(reader);
+                        throw new DomainNotFoundException(domain);
                     }
+                    return result;
                 }
                 else if (errorResult == 1020)
                 {
@@ -500,6 +506,10 @@ namespace TELRARA.Security.Adapters.SqlServer.Domain
             DomainInfo domainInfo;
             LoginInfo loginInfo;
             GetDomainLoginByLoginInternal(login, out domainInfo, out loginInfo);
+            if (loginInfo == null)
+            {
+                throw new DomainLoginNotFoundForLoginException(login);
+            }
             return loginInfo.LoginType;
         }
 
@@ -515,18 +525,18 @@ namespace TELRARA.Security.Adapters.SqlServer.Domain
             try
             {
                 DbDataReader reader = cmd.ExecuteReader();
-                int errorResult = ConvertHelper.SafeObjectToInt(returnParam.Value);
-                if (errorResult == 0)
+                if (reader != null)
                 {
-                    if (reader != null && (reader as SqlDataReader).HasRows)
+                    if (reader.Read())
                     {
-                        if (!reader.Read())
-                        {
-                            throw new DomainNotFoundForLoginException(login);
-                        }
                         domainInfo = CreateDomainFromReader(reader);
                         loginInfo = CreateLoginFromReader(reader);
                     }
+                    reader.Close();
+                }
+                int errorResult = ConvertHelper.SafeObjectToInt(returnParam.Value);
+                if (errorResult == 0)
+                {
                     return;
                 }
                 else if (errorResult == 1020)
