@@ -73,18 +73,18 @@ namespace TELRARA.Security.Adapters.SqlServer.Principal
 				List<RoleInfo> roles = new List<RoleInfo>();
 				// Get a reader for all roles
 				DbDataReader reader = cmd.ExecuteReader();
+				// Add DbRole instance for each role that exists in database.
+				while (reader.Read())
+				{
+					if (!reader.IsDBNull(0))
+						roles.Add(CreateRoleFromReader(reader));
+				}
+
+				// Return value is available only after the reader is closed.
+				reader.Close();
 				int errorCode = ConvertHelper.SafeObjectToInt(prmErrorCode.Value);
 				if (errorCode == Error.Success)
-				{
-					// Add DbRole instance for each role that exists in database.
-					while (reader.Read())
-					{
-						if (!reader.IsDBNull(0))
-							roles.Add(CreateRoleFromReader(reader));
-					}
-
 					return roles.ToArray();
-				}
 
 				if (errorCode == Error.UserByCodeNotFound)					
 					throw new UserByCodeNotFoundException(user);
@@ -240,13 +240,16 @@ namespace TELRARA.Security.Adapters.SqlServer.Principal
 			try
 			{
 				DbDataReader reader = cmd.ExecuteReader();
+				UserInfo found = reader.Read() ? CreateUserFromReader(reader) : null;
+				// Return value is available only after the reader is closed.
+				reader.Close();
 				int errorCode = ConvertHelper.SafeObjectToInt(prmErrorCode.Value);
 				if (errorCode == Error.Success)
 				{
-					if (!reader.Read())
+					if (found == null)
 						throw new UserNotFoundException(domain, code);
 
-					return CreateUserFromReader(reader);
+					return found;
 				}
 
 				if (errorCode == Error.UserNotFound)
@@ -738,6 +741,9 @@ namespace TELRARA.Security.Adapters.SqlServer.Principal
 			try
 			{
 				DbDataReader reader = cmd.ExecuteReader();
+				UserProfileInfo profile = reader.Read() ? CreateUserProfileFromReader(reader) : null;
+				// Return value is available only after the reader is closed.
+				reader.Close();
 
 			    if (ConvertHelper.SafeObjectToInt(prmErrorCode.Value) == Error.UserNotFound)
                     return new UserProfileInfo();
@@ -745,10 +751,10 @@ namespace TELRARA.Security.Adapters.SqlServer.Principal
 			    if (ConvertHelper.SafeObjectToInt(prmErrorCode.Value) == Error.AmbiguousUserFound)
 			        throw new AmbiguousUserFoundException(domain, code);
                     
-			    if (!reader.Read())
+			    if (profile == null)
 					throw new UserProfileNotFoundException(domain, code);
 				
-				return CreateUserProfileFromReader(reader);
+				return profile;
 			}
 			catch (SqlException sqlException)
 			{
@@ -2785,21 +2791,21 @@ namespace TELRARA.Security.Adapters.SqlServer.Principal
                 dict=new AccessSubjectEntryCollection();
 
                 DbDataReader reader = cmd.ExecuteReader();
+                // Add an entry of subject code/type for each one that exists in database.
+                while (reader.Read())
+                {
+                    String subCode = reader.GetString(0);
+                    AccessSubjectType subType = (AccessSubjectType)reader.GetInt32(1);
+                    String subSubjectCode = reader.GetString(2);
+                    String subSubjectType = reader.GetString(3);
+                    dict.Add(new AccessSubjectEntry(subCode, subType, subSubjectCode, subSubjectType));
+                }
+
+                // Return value is available only after the reader is closed.
+                reader.Close();
                 int errorCode = ConvertHelper.SafeObjectToInt(prmErrorCode.Value);
                 if (errorCode == Error.Success)
-                {
-                    // Add an entry of subject code/type for each one that exists in database.
-                    while (reader.Read())
-                    {
-                        String subCode = reader.GetString(0);
-                        AccessSubjectType subType = (AccessSubjectType)reader.GetInt32(1);
-                        String subSubjectCode = reader.GetString(2);
-                        String subSubjectType = reader.GetString(3);
-                        dict.Add(new AccessSubjectEntry(subCode, subType, subSubjectCode, subSubjectType));
-                    }
-
                     return;
-                }
 
                 if (errorCode == Error.UserNotFound)
                     throw new UserNotFoundException(domain, login);
@@ -2835,13 +2841,16 @@ namespace TELRARA.Security.Adapters.SqlServer.Principal
 				DbDataReader reader = cmd.ExecuteReader();
 				try
 				{
+					UserInfo found = reader.Read() ? CreateUserFromReader(reader) : null;
+					// Return value is available only after the reader is closed.
+					reader.Close();
 					int errorCode = ConvertHelper.SafeObjectToInt(prmErrorCode.Value);
 					if (errorCode == Error.Success)
 					{
-						if (!reader.Read())
+						if (found == null)
 							throw new UserNotFoundForLoginException(domain, login);
 
-						return CreateUserFromReader(reader);
+						return found;
 					}
 
 					if (errorCode == Error.UserNotFound)
@@ -3105,6 +3114,9 @@ namespace TELRARA.Security.Adapters.SqlServer.Principal
             try
             {
                 DbDataReader reader = cmd.ExecuteReader();
+                UserSignature signature = (reader.Read() && !reader.IsDBNull(0)) ? CreateUserSignatureFromReader(reader) : null;
+                // Return value is available only after the reader is closed.
+                reader.Close();
 
                 if (ConvertHelper.SafeObjectToInt(prmErrorCode.Value) == Error.UserSignatureNotFound)
                     throw new UserSignatureNotFoundException(domain, userCode, code);
@@ -3112,11 +3124,8 @@ namespace TELRARA.Security.Adapters.SqlServer.Principal
                 if (ConvertHelper.SafeObjectToInt(prmErrorCode.Value) == Error.AmbiguousUserSignatureFound)
                     throw new AmbiguousUserSignatureFoundException(domain, userCode, code);
 
-                if (reader.Read())
-                {
-                    if (!reader.IsDBNull(0))
-                        return CreateUserSignatureFromReader(reader);
-                }
+                if (signature != null)
+                    return signature;
             }
             catch (SqlException sqlException)
             {
