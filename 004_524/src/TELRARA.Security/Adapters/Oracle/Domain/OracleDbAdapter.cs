@@ -666,7 +666,7 @@ namespace TELRARA.Security.Adapters.Oracle.Domain
         public void UpdateDomainInternal(string code, DomainInfo domain)
         {
             DbCommand cmd = GetCommand(CommandType.StoredProcedure, "TELRARA_UPDATEDOMAIN");
-            OracleDatabaseAdapterHelper.AddStringParam(cmd, "V_CODE", 255, domain.Code);
+            OracleDatabaseAdapterHelper.AddStringParam(cmd, "V_CODE", 255, code);
             OracleDatabaseAdapterHelper.AddStringParam(cmd, "v_Name", 255, domain.Name);
             OracleDatabaseAdapterHelper.AddDateParam(cmd, "v_CreatedDate", domain.CreatedDate);
             OracleDatabaseAdapterHelper.AddStringParam(cmd, "v_CreatedBy", 255, domain.CreatedBy);
