@@ -37,7 +37,7 @@ namespace TELRARA.Framework.Util
 
             CSharpCodeProvider provider = new CSharpCodeProvider(new Dictionary<string, string>{ { "CompilerVersion", "v3.5"} });
             CompilerResults results = provider.CompileAssemblyFromSource(parameters, body);
-            if (results.Errors.Count > 0)
+            if (results.Errors.HasErrors)
             {
                 throw new CompilationException("Compilation exception", results.Errors);
             }
@@ -66,7 +66,7 @@ namespace TELRARA.Framework.Util
 
             CSharpCodeProvider provider = new CSharpCodeProvider(new Dictionary<string, string> { { "CompilerVersion", "v3.5" } }); 
             CompilerResults results = provider.CompileAssemblyFromFile(parameters, files);
-            if (results.Errors.Count > 0)
+            if (results.Errors.HasErrors)
             {
                 throw new CompilationException("Compilation exception", results.Errors);
             }
