@@ -444,6 +444,9 @@ namespace TELRARA.Framework.Util
         {
             Type type = ValidateSafeObjectToEnumArgs<T>(defaultValue);
 
+            if (value == null || value is DBNull)
+                return defaultValue;
+
             if (value.GetType().Name == "Decimal")
             {
                 int result = SafeObjectToInt(value);
