@@ -144,7 +144,7 @@ namespace TELRARA.Framework.Util
         {
             ValidationHelper.ValidateNotNullString(s, "obj");
             JsonSerializer serializer = new JsonSerializer();
-            serializer.TypeNameHandling = TypeNameHandling.Objects;
+            serializer.TypeNameHandling = TypeNameHandling.None;
             serializer.Converters.Add(new Util.Converters.DataRowConverter());
             serializer.Converters.Add(new Util.Converters.DataTableConverter());
             serializer.Converters.Add(new Util.Converters.DataSetConverter());
