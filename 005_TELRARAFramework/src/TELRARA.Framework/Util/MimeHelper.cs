@@ -637,6 +637,7 @@ namespace TELRARA.Framework.Util
             excel.Add(MIME_APPLICATION_EXCEL);
             excel.Add("application/vnd.ms-excel.addin.macroEnabled.12");
             excel.Add("application/vnd.ms-excel.sheet.binary.macroEnabled.12");
+            excel.Add("application/vnd.ms-excel.sheet.macroEnabled.12");
             excel.Add(MIME_APPLICATION_EXCEL12);
             excel.Add("application/vnd.ms-excel.template.macroEnabled.12");
             excel.Add("application/vnd.openxmlformats-officedocument.spreadsheetml.template");
@@ -656,7 +657,7 @@ namespace TELRARA.Framework.Util
             powerpoint.Add("application/vnd.ms-powerpoint.slideshow.macroEnabled.12");
             powerpoint.Add("application/vnd.openxmlformats-officedocument.presentationml.slideshow");
             powerpoint.Add(MIME_APPLICATION_POWERPOINT12);
-            powerpoint.Add(MIME_APPLICATION_POWERPOINT);
+            powerpoint.Add("application/vnd.ms-powerpoint.presentation.macroEnabled.12");
 
             return powerpoint.Exists(u => 0 == string.Compare(u, contentType, true));
         }
