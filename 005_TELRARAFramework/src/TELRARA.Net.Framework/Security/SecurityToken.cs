@@ -176,7 +176,7 @@ namespace TELRARA.Framework.Security
             }
             set
             {
-                securityTokenDataField.AccessSubjectList = value;
+                SecurityTokenData.AccessSubjectList = value;
             }
         }
 
