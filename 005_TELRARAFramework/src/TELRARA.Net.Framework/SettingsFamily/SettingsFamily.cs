@@ -33,7 +33,7 @@ namespace TELRARA.Framework.SettingsFamily
 
         public static String GetNodeValue(XmlNode parent, String nodeName)
         {
-            XmlNode xn = parent.SelectSingleNode("//" + nodeName);
+            XmlNode xn = parent.SelectSingleNode(".//" + nodeName);
 
             if (xn != null)
                 return GetNodeValue(xn);
