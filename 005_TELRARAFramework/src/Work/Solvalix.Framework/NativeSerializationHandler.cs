@@ -478,7 +478,7 @@ namespace TELRARA.Framework.Util
                     var ser = new XmlSerializer(valueField.GetType());
                     MemoryStream ms = new MemoryStream();
                     ser.Serialize(ms, valueField);
-                    byte[] bytes = ms.GetBuffer();
+                    byte[] bytes = ms.ToArray();
                     Type t = valueField.GetType();
                     byte[] typeInfo = Encoding.UTF8.GetBytes(t.AssemblyQualifiedName);
                     byte[] rval = new byte[bytes.Length + 1 + typeInfo.Length + 1];
