@@ -1012,7 +1012,7 @@ namespace TELRARA.Framework.Util
 		{
 			MemoryStream stream = GetAsStream(data) as MemoryStream;
 
-			return Encoding.UTF8.GetString(stream.ToArray());
+			return new StreamReader(stream, Encoding.UTF8).ReadToEnd();
 		}
 
 		/// <summary>
