@@ -51,9 +51,7 @@ namespace TELRARA.Framework.Util
             TrimLength += 1;  //remove '\'
             byte[] buffer;
 
-            string pathAndFile = Path.Combine(inputFolderPath, outputPathAndFile);
-
-            using (ICSharpCode.SharpZipLib.Zip.ZipOutputStream OutputStream = new ICSharpCode.SharpZipLib.Zip.ZipOutputStream(File.Create((pathAndFile))))
+            using (ICSharpCode.SharpZipLib.Zip.ZipOutputStream OutputStream = new ICSharpCode.SharpZipLib.Zip.ZipOutputStream(File.Create(outputPathAndFile)))
             {
 
                 if (!string.IsNullOrEmpty(password))
