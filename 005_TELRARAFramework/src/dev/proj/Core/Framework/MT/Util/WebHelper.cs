@@ -45,7 +45,7 @@ namespace TELRARA.Framework.Util
             ValidationHelper.ValidateNotNullString(url, "url");
             ValidationHelper.ValidateNotNullString(method, "method");
             ValidationHelper.ValidateNotNullObject(encoding, "encoding");
-            return DoGetWebResponseAsString(url, method, data, encoding, requestContenType ?? "application/x-www-form-urlencoded", "POST".Equals(method) ? new GetRequestHandler(GetWebResponsePost) : GetWebResponse, out contentType);
+            return DoGetWebResponseAsString(url, method, data, encoding, requestContenType ?? "application/x-www-form-urlencoded", "GET".Equals(method, StringComparison.OrdinalIgnoreCase) ? new GetRequestHandler(GetWebResponse) : GetWebResponsePost, out contentType);
         }
 
         public static string GetWebResponsePostAsString(string url, NameValueCollection parameters, Encoding encoding, out string contentType)
@@ -96,7 +96,7 @@ namespace TELRARA.Framework.Util
         {
             ValidationHelper.ValidateNotNullString(url, "url");
             ValidationHelper.ValidateNotNullObject(encoding, "encoding");
-            return DoGetWebResponseAsBytes(url, parameters, encoding, requestContentType, GetWebResponse, out contentType);
+            return DoGetWebResponseAsBytes(url, parameters, encoding, requestContentType, (string u, string m, string p, Encoding e, string ct, ref CookieContainer c) => GetWebResponsePost(u, "POST", p, e, ct, ref c), out contentType);
         }
 
         #region Private Methods
@@ -136,7 +136,7 @@ namespace TELRARA.Framework.Util
             byte[] data = encoding.GetBytes(parameters);
             request.ContentLength = data.Length;
 
-            if (request.Method.ToUpper() == "POST")
+            if (request.Method.ToUpper() != "GET" && request.Method.ToUpper() != "HEAD")
             {
                 using (Stream writeStream = request.GetRequestStream())
                 {
@@ -158,7 +158,7 @@ namespace TELRARA.Framework.Util
             
             HttpWebRequest request = (HttpWebRequest)WebRequest.Create(uri);
 
-            request.ContentType = "application/binarry";
+            request.ContentType = contentType ?? "application/octet-stream";
             request.Method = method;
             request.CookieContainer = cookies;
             request.ContentLength = body.Length;
