@@ -25,6 +25,8 @@ namespace TELRARA.Framework.Service.Exceptions
         public UpdateNodeException(string domain, string url)
             : base(FormatMessage(domain, url, null))
         {
+            Domain = domain;
+            Url = url;
         }
 
         /// <summary>
@@ -36,6 +38,8 @@ namespace TELRARA.Framework.Service.Exceptions
         public UpdateNodeException(string domain, string url, Exception e)
             : base(FormatMessage(domain, url, e.ToString()), e)
         {
+            Domain = domain;
+            Url = url;
         }
 
         /// <summary>
@@ -47,6 +51,8 @@ namespace TELRARA.Framework.Service.Exceptions
         public UpdateNodeException(string domain, string url, string message)
             : base(FormatMessage(domain, url, message))
         {
+            Domain = domain;
+            Url = url;
         }
 
         /// <summary>
