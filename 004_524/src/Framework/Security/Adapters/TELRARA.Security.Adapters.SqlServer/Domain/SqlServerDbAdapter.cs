@@ -613,7 +613,7 @@ namespace TELRARA.Security.Adapters.SqlServer.Domain
         {
             DbCommand command = GetCommand(CommandType.StoredProcedure, "TELRARA_UPDATEDOMAIN");
 
-            SqlServerDatabaseAdapterHelper.AddStringParam(command, "@V_CODE", 255, domain.Code);
+            SqlServerDatabaseAdapterHelper.AddStringParam(command, "@V_CODE", 255, code);
             SqlServerDatabaseAdapterHelper.AddStringParam(command, "@v_Name", 255, domain.Name);
             SqlServerDatabaseAdapterHelper.AddDateTimeParam(command, "@v_CreatedDate", domain.CreatedDate);
             SqlServerDatabaseAdapterHelper.AddStringParam(command, "@v_CreatedBy", 255, domain.CreatedBy);
