@@ -493,7 +493,7 @@ namespace TELRARA.Framework.Util
                 {
                     MemoryStream ms = new MemoryStream();
                     new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter().Serialize(ms, valueField);
-                    byte[] bytes = ms.GetBuffer();
+                    byte[] bytes = ms.ToArray();
                     byte[] rval = new byte[bytes.Length + 1];
                     rval[0] = BinarySerializedMarker;
                     Array.Copy(bytes, 0, rval, 1, bytes.Length);
