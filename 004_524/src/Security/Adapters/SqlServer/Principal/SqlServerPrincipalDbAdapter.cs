@@ -133,18 +133,18 @@ namespace TELRARA.Security.Adapters.SqlServer.Principal
 				List<RoleInfo> roles = new List<RoleInfo>();
 				// Get a reader for all roles
 				DbDataReader reader = cmd.ExecuteReader();
+				// Add DbRole instance for each role that exists in database.
+				while (reader.Read())
+				{
+					if (!reader.IsDBNull(0))
+						roles.Add(CreateRoleFromReader(reader));
+				}
+
+				// Return value is available only after the reader is closed.
+				reader.Close();
 				int errorCode = ConvertHelper.SafeObjectToInt(prmErrorCode.Value);
 				if (errorCode == Error.Success)
-				{
-					// Add DbRole instance for each role that exists in database.
-					while (reader.Read())
-					{
-						if (!reader.IsDBNull(0))
-							roles.Add(CreateRoleFromReader(reader));
-					}
-
 					return roles.ToArray();
-				}
 
 				if (errorCode == Error.GroupByCodeNotFound)
 					throw new GroupByCodeNotFoundException(group);
@@ -776,16 +776,20 @@ namespace TELRARA.Security.Adapters.SqlServer.Principal
                 DbDataReader reader = cmd.ExecuteReader();
                 try
                 {
+                    UserPreferenceInfo preference = reader.Read() ? CreateUserPreferenceFromReader(reader) : null;
+                    // Return value is available only after the reader is closed.
+                    reader.Close();
+
                     if (ConvertHelper.SafeObjectToInt(prmErrorCode.Value) == Error.UserNotFound)
                         return new UserPreferenceInfo();
 
                     if (ConvertHelper.SafeObjectToInt(prmErrorCode.Value) == Error.AmbiguousUserFound)
                         throw new AmbiguousUserFoundException(domain, code);
 
-                    if (!reader.Read())
+                    if (preference == null)
                         throw new UserProfileNotFoundException(domain, code);
 
-                    return CreateUserPreferenceFromReader(reader);
+                    return preference;
                 }
                 finally
                 {
@@ -1035,13 +1039,16 @@ namespace TELRARA.Security.Adapters.SqlServer.Principal
 			{
 				// Get a reader for all groups
 				DbDataReader reader = cmd.ExecuteReader();
+				GroupInfo found = reader.Read() ? CreateGroupFromReader(reader) : null;
+				// Return value is available only after the reader is closed.
+				reader.Close();
 				int errorCode = ConvertHelper.SafeObjectToInt(prmErrorCode.Value);
 				if (errorCode == Error.Success)
 				{
-					if (!reader.Read())
+					if (found == null)
 						throw new GroupNotFoundException(domain, group);
 
-					return CreateGroupFromReader(reader);
+					return found;
 				}
 
 				if (errorCode == Error.GroupNotFound)
@@ -1485,17 +1492,17 @@ namespace TELRARA.Security.Adapters.SqlServer.Principal
 				List<GroupInfo> groups = new List<GroupInfo>();
 				// Get a reader for all groups
 				DbDataReader reader = cmd.ExecuteReader();
+				while (reader.Read())
+				{
+					if (!reader.IsDBNull(0))
+						groups.Add(CreateGroupFromReader(reader));
+				}
+
+				// Return value is available only after the reader is closed.
+				reader.Close();
 				int errorCode = ConvertHelper.SafeObjectToInt(prmErrorCode.Value);
 				if (errorCode == Error.Success)
-				{
-					while (reader.Read())
-					{
-						if (!reader.IsDBNull(0))
-							groups.Add(CreateGroupFromReader(reader));
-					}
-
 					return groups.ToArray();
-				}
 
 				if (errorCode == Error.GroupNotFound)
 					throw new GroupNotFoundException(domain, group);
@@ -1666,13 +1673,16 @@ namespace TELRARA.Security.Adapters.SqlServer.Principal
 			try
 			{
 				DbDataReader reader = cmd.ExecuteReader();
+				RoleInfo found = reader.Read() ? CreateRoleFromReader(reader) : null;
+				// Return value is available only after the reader is closed.
+				reader.Close();
 				int errorCode = ConvertHelper.SafeObjectToInt(prmErrorCode.Value);
 				if (errorCode == Error.Success)
 				{
-					if (!reader.Read())
+					if (found == null)
 						throw new RoleNotFoundException(domain, role);
 
-					return CreateRoleFromReader(reader);
+					return found;
 				}
 
 				if (errorCode == Error.RoleNotFound)
@@ -2430,17 +2440,17 @@ namespace TELRARA.Security.Adapters.SqlServer.Principal
 			{
 				List<RoleInfo> role = new List<RoleInfo>();
 				DbDataReader reader = cmd.ExecuteReader();
+				while (reader.Read())
+				{
+					if (!reader.IsDBNull(0))
+						role.Add(CreateRoleFromReader(reader));
+				}
+
+				// Return value is available only after the reader is closed.
+				reader.Close();
 				int errorCode = ConvertHelper.SafeObjectToInt(prmErrorCode.Value);
 				if (errorCode == Error.Success)
-				{
-					while (reader.Read())
-					{
-						if (!reader.IsDBNull(0))
-							role.Add(CreateRoleFromReader(reader));
-					}
-
 					return role.ToArray();
-				}
 
 				if (errorCode == Error.UserNotFound)
 					throw new UserNotFoundException(domain, user);
@@ -2493,18 +2503,18 @@ namespace TELRARA.Security.Adapters.SqlServer.Principal
 				List<RoleInfo> role = new List<RoleInfo>();
 				// Get a reader for all roles
 				DbDataReader reader = cmd.ExecuteReader();
+				// Add DbRole instance for each role that exists in database.
+				while (reader.Read())
+				{
+					if (!reader.IsDBNull(0))
+						role.Add(CreateRoleFromReader(reader));
+				}
+
+				// Return value is available only after the reader is closed.
+				reader.Close();
 				int errorCode = ConvertHelper.SafeObjectToInt(prmErrorCode.Value);
 				if (errorCode == Error.Success)
-				{
-					// Add DbRole instance for each role that exists in database.
-					while (reader.Read())
-					{
-						if (!reader.IsDBNull(0))
-							role.Add(CreateRoleFromReader(reader));
-					}
-
 					return role.ToArray();
-				}
 
 				if (errorCode == Error.GroupNotFound)
 					throw new GroupNotFoundException(domain, group);
@@ -2556,17 +2566,17 @@ namespace TELRARA.Security.Adapters.SqlServer.Principal
 			{
 				List<GroupInfo> groups = new List<GroupInfo>();
 				DbDataReader reader = cmd.ExecuteReader();
+				while (reader.Read())
+				{
+					if (!reader.IsDBNull(0))
+						groups.Add(CreateGroupFromReader(reader));
+				}
+
+				// Return value is available only after the reader is closed.
+				reader.Close();
 				int errorCode = ConvertHelper.SafeObjectToInt(prmErrorCode.Value);
 				if (errorCode == Error.Success)
-				{
-					while (reader.Read())
-					{
-						if (!reader.IsDBNull(0))
-							groups.Add(CreateGroupFromReader(reader));
-					}
-
 					return groups.ToArray();
-				}
 
 				if (errorCode == Error.UserNotFound)
 					throw new UserNotFoundException(domain, user);
@@ -2618,17 +2628,17 @@ namespace TELRARA.Security.Adapters.SqlServer.Principal
 			{
 				List<UserInfo> users = new List<UserInfo>();
 				DbDataReader reader = cmd.ExecuteReader();
+				while (reader.Read())
+				{
+					if (!reader.IsDBNull(0))
+						users.Add(CreateUserFromReader(reader));
+				}
+
+				// Return value is available only after the reader is closed.
+				reader.Close();
 				int errorCode = ConvertHelper.SafeObjectToInt(prmErrorCode.Value);
 				if (errorCode == Error.Success)
-				{
-					while (reader.Read())
-					{
-						if (!reader.IsDBNull(0))
-							users.Add(CreateUserFromReader(reader));
-					}
-
 					return users.ToArray();
-				}
 
 				if (errorCode == Error.GroupNotFound)
 					throw new GroupNotFoundException(domain, group);
@@ -2697,17 +2707,17 @@ namespace TELRARA.Security.Adapters.SqlServer.Principal
 			{
 				List<GroupInfo> groups = new List<GroupInfo>();
 				DbDataReader reader = cmd.ExecuteReader();
+				while (reader.Read())
+				{
+					if (!reader.IsDBNull(0))
+						groups.Add(CreateGroupFromReader(reader));
+				}
+
+				// Return value is available only after the reader is closed.
+				reader.Close();
 				int errorCode = ConvertHelper.SafeObjectToInt(prmErrorCode.Value);
 				if (errorCode == Error.Success)
-				{
-					while (reader.Read())
-					{
-						if (!reader.IsDBNull(0))
-							groups.Add(CreateGroupFromReader(reader));
-					}
-
 					return groups.ToArray();
-				}
 
 				if (errorCode == Error.RoleNotFound)
 					throw new RoleNotFoundException(domain, role);
@@ -2752,17 +2762,17 @@ namespace TELRARA.Security.Adapters.SqlServer.Principal
 			{
 				List<UserInfo> users = new List<UserInfo>();
 				DbDataReader reader = cmd.ExecuteReader();
+				while (reader.Read())
+				{
+					if (!reader.IsDBNull(0))
+						users.Add(CreateUserFromReader(reader));
+				}
+
+				// Return value is available only after the reader is closed.
+				reader.Close();
 				int errorCode = ConvertHelper.SafeObjectToInt(prmErrorCode.Value);
 				if (errorCode == Error.Success)
-				{
-					while (reader.Read())
-					{
-						if (!reader.IsDBNull(0))
-							users.Add(CreateUserFromReader(reader));
-					}
-
 					return users.ToArray();
-				}
 
 				if (errorCode == Error.RoleNotFound)
 					throw new RoleNotFoundException(domain, role);
@@ -2890,14 +2900,16 @@ namespace TELRARA.Security.Adapters.SqlServer.Principal
 			try
 			{
 				DbDataReader reader = cmd.ExecuteReader();
-
+				UserInfo found = reader.Read() ? CreateUserFromReader(reader) : null;
+				// Return value is available only after the reader is closed.
+				reader.Close();
 				int errorCode = ConvertHelper.SafeObjectToInt(prmErrorCode.Value);
 				if (errorCode == Error.Success)
 				{
-					if (!reader.Read())
+					if (found == null)
 						throw new UserNotFoundForEmailException(domain, email);
 
-					return CreateUserFromReader(reader);
+					return found;
 				}
 
 				if (errorCode == Error.UserNotFound)
@@ -2963,14 +2975,14 @@ namespace TELRARA.Security.Adapters.SqlServer.Principal
 				List<AccessSubjectInfo> subjects = new List<AccessSubjectInfo>();
 				DbDataReader reader = cmd.ExecuteReader();
 
+				while (reader.Read())
+					subjects.Add(CreateAccessSubjectFromReader(reader));
+
+				// Return value is available only after the reader is closed.
+				reader.Close();
 				int errorCode = ConvertHelper.SafeObjectToInt(prmErrorCode.Value);
 				if (errorCode == Error.Success)
-				{
-					while (reader.Read())
-						subjects.Add(CreateAccessSubjectFromReader(reader));
-
 					return subjects.ToArray();
-				}
 
 				throw new PrincipalDbAdapterException(errorCode);
 			}
@@ -3062,12 +3074,6 @@ namespace TELRARA.Security.Adapters.SqlServer.Principal
             {
                 DbDataReader reader = cmd.ExecuteReader();
 
-                if (ConvertHelper.SafeObjectToInt(prmErrorCode.Value) == Error.UserNotFound)
-                    throw new UserNotFoundException(domain, userCode);
-
-                if (ConvertHelper.SafeObjectToInt(prmErrorCode.Value) == Error.AmbiguousUserFound)
-                    throw new AmbiguousUserFoundException(domain, userCode);
-                    
                 List<UserSignature> signatures = new List<UserSignature>();
 
                 while (reader.Read())
@@ -3075,6 +3081,15 @@ namespace TELRARA.Security.Adapters.SqlServer.Principal
                     if (!reader.IsDBNull(0))
                         signatures.Add(CreateUserSignatureFromReader(reader));
                 }
+
+                // Return value is available only after the reader is closed.
+                reader.Close();
+
+                if (ConvertHelper.SafeObjectToInt(prmErrorCode.Value) == Error.UserNotFound)
+                    throw new UserNotFoundException(domain, userCode);
+
+                if (ConvertHelper.SafeObjectToInt(prmErrorCode.Value) == Error.AmbiguousUserFound)
+                    throw new AmbiguousUserFoundException(domain, userCode);
 
                 return signatures.ToArray();
             }
@@ -3345,12 +3360,6 @@ namespace TELRARA.Security.Adapters.SqlServer.Principal
             {
                 DbDataReader reader = cmd.ExecuteReader();
 
-                if (ConvertHelper.SafeObjectToInt(prmErrorCode.Value) == Error.UserNotFound)
-                    throw new UserNotFoundException(domain, userCode);
-
-                if (ConvertHelper.SafeObjectToInt(prmErrorCode.Value) == Error.AmbiguousUserFound)
-                    throw new AmbiguousUserFoundException(domain, userCode);
-
                 List<UserStamp> sgns = new List<UserStamp>();
 
                 while (reader.Read())
@@ -3358,6 +3367,15 @@ namespace TELRARA.Security.Adapters.SqlServer.Principal
                     if (!reader.IsDBNull(0))
                         sgns.Add(CreateUserStampFromReader(reader));
                 }
+
+                // Return value is available only after the reader is closed.
+                reader.Close();
+
+                if (ConvertHelper.SafeObjectToInt(prmErrorCode.Value) == Error.UserNotFound)
+                    throw new UserNotFoundException(domain, userCode);
+
+                if (ConvertHelper.SafeObjectToInt(prmErrorCode.Value) == Error.AmbiguousUserFound)
+                    throw new AmbiguousUserFoundException(domain, userCode);
 
                 return sgns.ToArray();
             }
@@ -3397,6 +3415,9 @@ namespace TELRARA.Security.Adapters.SqlServer.Principal
             try
             {
                 DbDataReader reader = cmd.ExecuteReader();
+                UserStamp stamp = (reader.Read() && !reader.IsDBNull(0)) ? CreateUserStampFromReader(reader) : null;
+                // Return value is available only after the reader is closed.
+                reader.Close();
 
                 if (ConvertHelper.SafeObjectToInt(prmErrorCode.Value) == Error.UserStampNotFound)
                     throw new UserStampNotFoundException(domain, userCode, code);
@@ -3404,11 +3425,8 @@ namespace TELRARA.Security.Adapters.SqlServer.Principal
                 if (ConvertHelper.SafeObjectToInt(prmErrorCode.Value) == Error.AmbiguousUserStampFound)
                     throw new AmbiguousUserStampFoundException(domain, userCode, code);
 
-                if (reader.Read())
-                {
-                    if (!reader.IsDBNull(0))
-                        return CreateUserStampFromReader(reader);
-                }
+                if (stamp != null)
+                    return stamp;
             }
             catch (SqlException sqlException)
             {
