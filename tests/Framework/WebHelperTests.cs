@@ -75,6 +75,9 @@ namespace TELRARA.Tests.Framework
             await served;
             Assert.Equal("POST application/x-www-form-urlencoded", received);
             Assert.Equal(sent, WebHelper.ParseQueryStringToDictionary(echoed));
+            served = Answer(request => request.HttpMethod + " " + new StreamReader(request.InputStream).ReadToEnd());
+            Assert.Equal("PUT a=1", WebHelper.SendRequest(url, "PUT", "a=1", null, Encoding.UTF8, out contentType));
+            await served;
         }
     }
 }

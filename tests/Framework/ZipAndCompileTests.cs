@@ -58,6 +58,7 @@ namespace TELRARA.Tests.Framework
         {
             var output = Path.Combine(root, "Broken.dll");
 
+            CompileHelper.CompileAssembly(output, new string[0], "public class Warned { public void Run() { int unused; } }");
             var ex = Assert.Throws<CompilationException>(() => CompileHelper.CompileAssembly(output, new string[0], "public class Broken { int }"));
 
             Assert.NotEmpty(ex.Errors);

@@ -2,7 +2,9 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Xml.Serialization;
+using Newtonsoft.Json.Linq;
 using TELRARA.Config.Common.Domain.Rule;
+using TELRARA.Framework.Security;
 using TELRARA.Framework.Service.Parameters;
 using TELRARA.Framework.Util;
 using TELRARA.QUAVABEX.Common.Domain.Result;
@@ -45,6 +47,9 @@ namespace TELRARA.Tests.Quavabex
             var result = Q.Single<ResponseResult>(Q.Execute("Greeting", "name", "Ann"));
 
             Assert.Equal("Hello Ann from " + Q.Domain, result.Response.Result);
+            var guest = new SecurityToken(Guid.NewGuid().ToString("N"), new SecurityTokenData { Login = "guest", Tenant = Q.Domain });
+            result = Q.Single<ResponseResult>(Q.DataService().Execute(guest, Q.Domain, null, "Greeting", Q.Parameters("name", "Bo")));
+            Assert.Equal("Hello Bo from " + Q.Domain, result.Response.Result);
         }
 
         [Fact]
@@ -98,6 +103,7 @@ namespace TELRARA.Tests.Quavabex
 
             Assert.Equal(new[] { "CustomerCount", "Countries" }, result.Items.Select(i => i.CommandCode));
             Assert.Equal(1L, Convert.ToInt64(Assert.IsType<ScalarResult>(result.Items[0]).Value));
+            Assert.Equal(2, JObject.Parse(result.ToJson()).Properties().Single().Value.Count());
         }
     }
 }

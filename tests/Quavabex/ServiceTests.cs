@@ -79,6 +79,16 @@ namespace TELRARA.Tests.Quavabex
         }
 
         [Fact]
+        public void Async_command_of_a_composite_execution_runs_with_no_callback()
+        {
+            string country = "B" + Guid.NewGuid().ToString("N").Substring(0, 8);
+
+            Q.DataService().EndExecuteAsync(Q.Token(), Q.Domain, "AddCustomer", Q.Parameters("name", "Later", "country", country), null, null, null, CallbackType.Json, HTTPMethod.Get);
+
+            Assert.Equal(new[] { "Later" }, Q.Column(Q.Single<ReaderResult>(Q.Execute("CustomersByCountry", "country", country)).Primary, "NAME"));
+        }
+
+        [Fact]
         public void Search_keeps_the_ids_of_the_documents_found_under_a_session()
         {
             string word = "w" + Guid.NewGuid().ToString("N"), id = Guid.NewGuid().ToString("N");

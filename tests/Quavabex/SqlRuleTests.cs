@@ -1,5 +1,6 @@
 using System;
 using TELRARA.Framework.Service.Adapters.Validation;
+using TELRARA.QUAVABEX.Common.Domain.Model;
 using TELRARA.QUAVABEX.Common.Domain.Result;
 using Xunit;
 
@@ -16,6 +17,10 @@ namespace TELRARA.Tests.Quavabex
         {
             var result = Q.Single<ReaderResult>(Q.Execute("CustomersByCountry", "country", "FR"));
 
+            Assert.Equal(new[] { "Gamma" }, Q.Column(result.Primary, "NAME"));
+            var prefixed = (ReaderSqlDataCommand)Q.Reader("SELECT name FROM qv_customer WHERE country = :country_code OR country = :country");
+            prefixed.AddParameters(Q.Parameters("country_code", "XX", "country", "FR"));
+            result = Q.Single<ReaderResult>(Q.DataService().Execute(Q.Token(), Q.Domain, new[] { prefixed }, Q.Parameters()));
             Assert.Equal(new[] { "Gamma" }, Q.Column(result.Primary, "NAME"));
         }
 
@@ -36,6 +41,9 @@ namespace TELRARA.Tests.Quavabex
             var result = Q.Single<ScalarResult>(Q.Execute("CustomerCount", "country", "ES"));
 
             Assert.Equal(3L, Convert.ToInt64(result.Value));
+            var paged = (ScalarSqlDataCommand)Q.Sql("SELECT COUNT(*) FROM qv_customer WHERE country = 'ES'");
+            paged.AddPagingParams = true;
+            Assert.Equal(3L, Convert.ToInt64(Q.Single<ScalarResult>(Q.DataService().Execute(Q.Token(), Q.Domain, new[] { paged }, Q.Parameters())).Value));
         }
 
         [Fact]

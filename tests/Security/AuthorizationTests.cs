@@ -24,6 +24,7 @@ namespace TELRARA.Tests.Security
             string team = f.Authorization.CreateAccessSubject(domain, "ENV", new AccessSubjectInfo { Code = f.Unique("TEAM"), Type = "2", Name = "Team" });
             Assert.Equal(f.Unique("DOC1"), doc1);
             Assert.Equal(f.Unique("ANN"), ann);
+            Assert.StartsWith("ENV_", f.Authorization.CreateAccessObject(domain, "ENV", new AccessObjectInfo { AccessObjectType = type, Name = "Doc 3" }));
 
             f.Authorization.UpdateAccess(domain, ann, read, doc1, AccessType.Allow);
             f.Authorization.UpdateAccess(domain, ann, read, doc2, AccessType.Allow);

@@ -41,6 +41,7 @@ namespace TELRARA.Tests.Security
             f.Administration.DeleteRole(domain, role);
             Assert.IsType<GroupNotFoundException>(Assert.Throws<DbAdapterException>(() => f.Administration.GetGroup(domain, group)).InnerException);
             Assert.IsType<RoleNotFoundException>(Assert.Throws<DbAdapterException>(() => f.Administration.GetRole(domain, role)).InnerException);
+            Assert.StartsWith("ENV_", f.Administration.CreateRole(domain, "ENV", new RoleInfo { Name = "Role 2 " + f.Suffix }));
         }
 
         [Fact]
