@@ -1,6 +1,6 @@
 -- Domains, domain logins, sessions and authorization (access object types, access objects,
 -- permissions, ACL entries): the tables and one function per procedure that the Oracle domain,
--- session and authorization adapters of 004_524 call. Access subjects are the table
+-- session and authorization adapters of TELRARA.Security call. Access subjects are the table
 -- telrara_access_subject of 01_principal.sql.
 -- Codes are compared as given, logins case-insensitively (as the Oracle sessions of the adapters
 -- do). The domain parameters of the authorization calls are accepted but not used: codes are

@@ -1,4 +1,4 @@
--- Authentication: one function per procedure that the Oracle authentication adapter of 004_524 calls
+-- Authentication: one function per procedure that the Oracle authentication adapter of TELRARA.Security calls
 -- (TELRARA.Security.Adapters.Oracle.Authentication), over telrara_user of 01_principal.sql.
 -- The adapter sends the password as its hash (the framework's CryptHelper.Md5); password_hash keeps it.
 -- A login created here before TELRARA_CREATEUSER has no code yet; TELRARA_CREATEUSER takes the row over.
