@@ -40,24 +40,24 @@ namespace TELRARA.QUAVABEX.Adapters.CommandResolver
 			{
 				return;
 			}
-			IDataService val = GetDataService();
-			List<string> list = new List<string>();
-			ParameterCollection val2;
+			IDataService dataService = GetDataService();
+			List<string> resolvedLines = new List<string>();
+			ParameterCollection parameters;
 			Dictionary<string, object> placeholderValues;
 			foreach (string resolveCommand in response.Lines)
 			{
-				val2 = new ParameterCollection();
+				parameters = new ParameterCollection();
 				placeholderValues = ParameterHelper.GetPlaceholderValues(token, domain);
 				if (placeholderValues != null)
 				{
 					foreach (string item in placeholderValues.Keys)
 					{
-						val2.AddParameter(new Parameter(item, ParameterType.Text(), ParameterDirection.Input, ConvertHelper.SafeObjectToString(placeholderValues[item])));
+						parameters.AddParameter(new Parameter(item, ParameterType.Text(), ParameterDirection.Input, ConvertHelper.SafeObjectToString(placeholderValues[item])));
 					}
 				}
-				list.Add(val.Resolve(token, domain, versionCode, "none", RuleType.REGULAR_RULE.ToString(), resolveCommand, val2));
+				resolvedLines.Add(dataService.Resolve(token, domain, versionCode, "none", RuleType.REGULAR_RULE.ToString(), resolveCommand, parameters));
 			}
-			response.Lines = list.ToArray();
+			response.Lines = resolvedLines.ToArray();
 		}
 	}
 }
