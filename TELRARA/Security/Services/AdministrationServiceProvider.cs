@@ -63,10 +63,10 @@ namespace TELRARA.Security.Services
 
     public AdministrationServiceProvider(IPrincipalAdapterProvider principalAdapterProvider, IDomainAdapterProvider domainAdapterProvider, IAuthenticationAdapterProvider authenticationAdapterProvider, IMessagingAdapterProvider messagingAdapterProvider)
     {
-      ValidationHelper.ValidateNotNullObject((object) principalAdapterProvider, "principalAdapterProvider");
-      ValidationHelper.ValidateNotNullObject((object) domainAdapterProvider, "domainAdapterProvider");
-      ValidationHelper.ValidateNotNullObject((object) authenticationAdapterProvider, "authenticationAdapterProvider");
-      ValidationHelper.ValidateNotNullObject((object) messagingAdapterProvider, "messagingAdapterProvider");
+      ValidationHelper.ValidateNotNullObject(principalAdapterProvider, "principalAdapterProvider");
+      ValidationHelper.ValidateNotNullObject(domainAdapterProvider, "domainAdapterProvider");
+      ValidationHelper.ValidateNotNullObject(authenticationAdapterProvider, "authenticationAdapterProvider");
+      ValidationHelper.ValidateNotNullObject(messagingAdapterProvider, "messagingAdapterProvider");
       this.PrincipalAdapterProvider = principalAdapterProvider;
       this.DomainAdapterProvider = domainAdapterProvider;
       this.AuthenticationAdapterProvider = authenticationAdapterProvider;
@@ -75,7 +75,7 @@ namespace TELRARA.Security.Services
 
     public AdministrationService Create(IConfigurationAdapter configurationAdapter)
     {
-      ValidationHelper.ValidateNotNullObject((object) configurationAdapter, "configurationAdapter");
+      ValidationHelper.ValidateNotNullObject(configurationAdapter, "configurationAdapter");
       return new AdministrationService(configurationAdapter, this.PrincipalAdapterProvider, this.DomainAdapterProvider, this.AuthenticationAdapterProvider, this.MessagingAdapterProvider);
     }
   }

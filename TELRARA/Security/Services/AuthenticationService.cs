@@ -39,7 +39,7 @@ namespace TELRARA.Security.Services
     public AuthenticationService(IConfigurationAdapter configurationAdapter, IAuthenticationAdapterProvider authenticationAdapterProvider)
       : base(configurationAdapter)
     {
-      ValidationHelper.ValidateNotNullObject((object) authenticationAdapterProvider, "authenticationAdapterProvider");
+      ValidationHelper.ValidateNotNullObject(authenticationAdapterProvider, "authenticationAdapterProvider");
       this.AuthenticationAdapterProvider = authenticationAdapterProvider;
     }
 
@@ -49,7 +49,7 @@ namespace TELRARA.Security.Services
       this.ValidateLogin(username);
       try
       {
-        LogHelper.Debug(this.Logger, string.Format(LocManager.LogsDebug.D1100017, (object) domain, (object) username, (object) loginType));
+        LogHelper.Debug(this.Logger, string.Format(LocManager.LogsDebug.D1100017, domain, username, loginType));
         IAuthenticationAdapter authenticationAdapter = this.GetAuthenticationAdapter();
         return authenticationAdapter.IsAuthenticated(domain, username, password, loginType, out token);
       }

@@ -22,13 +22,13 @@ namespace TELRARA.Security.Services
 
     public AuthenticationServiceProvider(IAuthenticationAdapterProvider authenticationAdapterProvider)
     {
-      ValidationHelper.ValidateNotNullObject((object) authenticationAdapterProvider, "authenticationAdapterProvider");
+      ValidationHelper.ValidateNotNullObject(authenticationAdapterProvider, "authenticationAdapterProvider");
       this.AuthenticationAdapterProvider = authenticationAdapterProvider;
     }
 
     public AuthenticationService Create(IConfigurationAdapter configurationAdapter)
     {
-      ValidationHelper.ValidateNotNullObject((object) configurationAdapter, "configurationAdapter");
+      ValidationHelper.ValidateNotNullObject(configurationAdapter, "configurationAdapter");
       return new AuthenticationService(configurationAdapter, this.AuthenticationAdapterProvider);
     }
   }

@@ -27,7 +27,7 @@ namespace TELRARA.Security.Services
     public AuthorizationService(IConfigurationAdapter configurationAdapter, IAuthorizationAdapterProvider authorizationAdapterProvider)
       : base(configurationAdapter)
     {
-      ValidationHelper.ValidateNotNullObject((object) authorizationAdapterProvider, "authorizationAdapterProvider");
+      ValidationHelper.ValidateNotNullObject(authorizationAdapterProvider, "authorizationAdapterProvider");
       this.AuthorizationAdapterProvider = authorizationAdapterProvider;
     }
 

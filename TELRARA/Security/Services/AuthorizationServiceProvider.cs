@@ -23,13 +23,13 @@ namespace TELRARA.Security.Services
 
     public AuthorizationServiceProvider(IAuthorizationAdapterProvider authorizationAdapterProvider)
     {
-      ValidationHelper.ValidateNotNullObject((object) authorizationAdapterProvider, "authorizationAdapterProvider");
+      ValidationHelper.ValidateNotNullObject(authorizationAdapterProvider, "authorizationAdapterProvider");
       this.AuthorizationAdapterProvider = authorizationAdapterProvider;
     }
 
     public IAuthorizationService Create(IConfigurationAdapter configurationAdapter)
     {
-      ValidationHelper.ValidateNotNullObject((object) configurationAdapter, "configurationAdapter");
+      ValidationHelper.ValidateNotNullObject(configurationAdapter, "configurationAdapter");
       return (IAuthorizationService) new AuthorizationService(configurationAdapter, this.AuthorizationAdapterProvider);
     }
   }

@@ -57,8 +57,8 @@ namespace TELRARA.Security.Services
     public DomainCacheService(IConfigurationAdapter configurationAdapter, IDomainAdapterProvider domainAdapterProvider, ICacheProvider cacheAdapterProvider, string cacheId)
       : base(configurationAdapter, domainAdapterProvider)
     {
-      ValidationHelper.ValidateNotNullObject((object) cacheAdapterProvider, "cacheAdapterProvider");
-      ValidationHelper.ValidateNotNullObject((object) cacheId, "cacheId");
+      ValidationHelper.ValidateNotNullObject(cacheAdapterProvider, "cacheAdapterProvider");
+      ValidationHelper.ValidateNotNullObject(cacheId, "cacheId");
       this.ConfigurationAdapter = configurationAdapter;
       this.CacheAdapterProvider = cacheAdapterProvider;
       this.CacheId = cacheId;
@@ -77,7 +77,7 @@ namespace TELRARA.Security.Services
       if (objectFromCache == null)
       {
         objectFromCache = base.GetDomainByLoginInternal(login);
-        cache.Put(key, (object) objectFromCache);
+        cache.Put(key, objectFromCache);
       }
       return objectFromCache;
     }
@@ -90,7 +90,7 @@ namespace TELRARA.Security.Services
       if (objectFromCache == null)
       {
         objectFromCache = base.GetDomainByCodeInternal(code);
-        cache.Put(key, (object) objectFromCache);
+        cache.Put(key, objectFromCache);
       }
       return objectFromCache;
     }
@@ -99,27 +99,24 @@ namespace TELRARA.Security.Services
     {
       string key = this.GetKey("lt", "login", login);
       ICache cache = this.GetCache();
-      LoginType? nullable = (LoginType?) this.GetObjectFromCache(key);
-      if (!nullable.HasValue)
+      LoginType? loginType = (LoginType?) this.GetObjectFromCache(key);
+      if (!loginType.HasValue)
       {
-        LoginType loginTypeByLoginInternal = base.GetLoginTypeByLoginInternal(login);
-        nullable = new LoginType?(loginTypeByLoginInternal);
-        cache.Put(key, (object) nullable);
+        loginType = base.GetLoginTypeByLoginInternal(login);
+        cache.Put(key, loginType);
       }
-      return nullable.Value;
+      return loginType.Value;
     }
 
     protected object GetObjectFromCache(string key)
     {
-      ICache cache = this.GetCache();
-      object obj = cache.Get(key);
-      return obj;
+      return this.GetCache().Get(key);
     }
 
     private ICache GetCache()
     {
       ICache cache = this.CacheAdapterProvider.BuildCache(this.CacheId, this.ConfigurationAdapter);
-      ValidationHelper.ValidateNotNullObject((object) cache, "cache");
+      ValidationHelper.ValidateNotNullObject(cache, "cache");
       return cache;
     }
 
@@ -127,8 +124,8 @@ namespace TELRARA.Security.Services
     {
       string separator = "_";
       StringBuilder stringBuilder = new StringBuilder();
-      stringBuilder.AppendFormat("{0}{1}{2}", (object) objectTypeKey, (object) separator, (object) paramsKey);
-      args.ToList<string>().ForEach((System.Action<string>) (x => stringBuilder.AppendFormat("{0}{1}", (object) separator, (object) x)));
+      stringBuilder.AppendFormat("{0}{1}{2}", objectTypeKey, separator, paramsKey);
+      args.ToList<string>().ForEach(x => stringBuilder.AppendFormat("{0}{1}", separator, x));
       return stringBuilder.ToString();
     }
   }

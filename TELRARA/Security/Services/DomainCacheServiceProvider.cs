@@ -38,15 +38,15 @@ namespace TELRARA.Security.Services
 
     public DomainCacheServiceProvider(IDomainAdapterProvider domainAdapterProvider, ICacheProvider cacheAdapterProvider)
     {
-      ValidationHelper.ValidateNotNullObject((object) domainAdapterProvider, "domainAdapterProvider");
-      ValidationHelper.ValidateNotNullObject((object) cacheAdapterProvider, "cacheAdapterProvider");
+      ValidationHelper.ValidateNotNullObject(domainAdapterProvider, "domainAdapterProvider");
+      ValidationHelper.ValidateNotNullObject(cacheAdapterProvider, "cacheAdapterProvider");
       this.DomainAdapterProvider = domainAdapterProvider;
       this.CacheAdapterProvider = cacheAdapterProvider;
     }
 
     public IDomainService Create(IConfigurationAdapter configurationAdapter)
     {
-      ValidationHelper.ValidateNotNullObject((object) configurationAdapter, "configurationAdapter");
+      ValidationHelper.ValidateNotNullObject(configurationAdapter, "configurationAdapter");
       return (IDomainService) new DomainCacheService(configurationAdapter, this.DomainAdapterProvider, this.CacheAdapterProvider, "DomainServiceCache");
     }
   }

@@ -28,7 +28,7 @@ namespace TELRARA.Security.Services
     public DomainService(IConfigurationAdapter configurationAdapter, IDomainAdapterProvider domainAdapterProvider)
       : base(configurationAdapter)
     {
-      ValidationHelper.ValidateNotNullObject((object) domainAdapterProvider, "domainAdapterProvider");
+      ValidationHelper.ValidateNotNullObject(domainAdapterProvider, "domainAdapterProvider");
       this.DomainAdapterProvider = domainAdapterProvider;
     }
 

@@ -23,13 +23,13 @@ namespace TELRARA.Security.Services
 
     public DomainServiceProvider(IDomainAdapterProvider domainAdapterProvider)
     {
-      ValidationHelper.ValidateNotNullObject((object) domainAdapterProvider, "domainAdapterProvider");
+      ValidationHelper.ValidateNotNullObject(domainAdapterProvider, "domainAdapterProvider");
       this.DomainAdapterProvider = domainAdapterProvider;
     }
 
     public IDomainService Create(IConfigurationAdapter configurationAdapter)
     {
-      ValidationHelper.ValidateNotNullObject((object) configurationAdapter, "configurationAdapter");
+      ValidationHelper.ValidateNotNullObject(configurationAdapter, "configurationAdapter");
       return (IDomainService) new DomainService(configurationAdapter, this.DomainAdapterProvider);
     }
   }

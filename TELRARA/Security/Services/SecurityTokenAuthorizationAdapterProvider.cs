@@ -16,8 +16,8 @@ namespace TELRARA.Security.Services
 
     public SecurityTokenAuthorizationAdapterProvider(IAuthorizationServiceProvider authorizationServiceProvider, ITenantRegistryConfigurationAdapterProvider configurationAdapterProvider)
     {
-      ValidationHelper.ValidateNotNullObject((object) authorizationServiceProvider, "authorizationServiceProvider");
-      ValidationHelper.ValidateNotNullObject((object) configurationAdapterProvider, "configurationAdapterProvider");
+      ValidationHelper.ValidateNotNullObject(authorizationServiceProvider, "authorizationServiceProvider");
+      ValidationHelper.ValidateNotNullObject(configurationAdapterProvider, "configurationAdapterProvider");
       this.authorizationServiceProvider = authorizationServiceProvider;
       this.configurationAdapterProvider = configurationAdapterProvider;
     }

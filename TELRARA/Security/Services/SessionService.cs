@@ -27,14 +27,14 @@ namespace TELRARA.Security.Services
     public SessionService(IConfigurationAdapter configurationAdapter, ISessionAdapterProvider sessionAdapterProvider)
       : base(configurationAdapter)
     {
-      ValidationHelper.ValidateNotNullObject((object) sessionAdapterProvider, "sessionAdapterProvider");
+      ValidationHelper.ValidateNotNullObject(sessionAdapterProvider, "sessionAdapterProvider");
       this.SessionAdapterProvider = sessionAdapterProvider;
     }
 
     public string CreateSession(string domain, string login, DateTime createdDate, TimeSpan expPeriod, out DateTime expDate)
     {
       this.ValidateDomain(domain);
-      ValidationHelper.ValidateNotNullObject((object) login, "login");
+      ValidationHelper.ValidateNotNullObject(login, "login");
       expDate = createdDate.Add(expPeriod);
       DateTime startMark = this.GetStartMark("CreateSession");
       ISessionAdapter dbAdapter = this.GetDbAdapter();
@@ -45,7 +45,7 @@ namespace TELRARA.Security.Services
           SessionInfo session = new SessionInfo();
           session.AccessSubjectId = login;
           session.CreatedBy = login;
-          session.CreatedDate = new DateTime?(createdDate);
+          session.CreatedDate = createdDate;
           session.ExpirationPeriod = expPeriod;
           return this.CreateSessionInternal(dbAdapter, domain, session);
         }
@@ -68,14 +68,14 @@ namespace TELRARA.Security.Services
     protected virtual string CreateSessionInternal(ISessionAdapter dbAdapter, string domain, SessionInfo session)
     {
       this.ValidateDomain(domain);
-      ValidationHelper.ValidateNotNullObject((object) session, "session");
+      ValidationHelper.ValidateNotNullObject(session, "session");
       return dbAdapter.CreateSession(domain, session);
     }
 
     public string[] ClearExpiredSessions(string domain, TimeSpan expPeriod, int maxCount)
     {
       this.ValidateDomain(domain);
-      ValidationHelper.ValidateNotNullObject((object) domain, "domain");
+      ValidationHelper.ValidateNotNullObject(domain, "domain");
       DateTime startMark = this.GetStartMark("ClearExpiredSessions");
       ISessionAdapter dbAdapter = this.GetDbAdapter();
       try
@@ -108,8 +108,8 @@ namespace TELRARA.Security.Services
     protected virtual string[] ClearExpiredSessionsInternal(ISessionAdapter dbAdapter, string domain, TimeSpan expPeriod, int maxCount)
     {
       this.ValidateDomain(domain);
-      ValidationHelper.ValidateNotNullObject((object) dbAdapter, "dbAdapter");
-      ValidationHelper.ValidateNotNullObject((object) expPeriod, "expPeriod");
+      ValidationHelper.ValidateNotNullObject(dbAdapter, "dbAdapter");
+      ValidationHelper.ValidateNotNullObject(expPeriod, "expPeriod");
       return dbAdapter.ClearExpiredSessions(domain, expPeriod, maxCount);
     }
 

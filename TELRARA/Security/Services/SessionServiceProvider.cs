@@ -22,13 +22,13 @@ namespace TELRARA.Security.Services
 
     public SessionServiceProvider(ISessionAdapterProvider sessionAdapterProvider)
     {
-      ValidationHelper.ValidateNotNullObject((object) sessionAdapterProvider, "sessionAdapterProvider");
+      ValidationHelper.ValidateNotNullObject(sessionAdapterProvider, "sessionAdapterProvider");
       this.SessionAdapterProvider = sessionAdapterProvider;
     }
 
     public SessionService Create(IConfigurationAdapter configurationAdapter)
     {
-      ValidationHelper.ValidateNotNullObject((object) configurationAdapter, "configurationAdapter");
+      ValidationHelper.ValidateNotNullObject(configurationAdapter, "configurationAdapter");
       return new SessionService(configurationAdapter, this.SessionAdapterProvider);
     }
   }
