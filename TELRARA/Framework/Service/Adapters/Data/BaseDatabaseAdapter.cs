@@ -240,7 +240,6 @@ namespace TELRARA.Framework.Service.Adapters.Data {
 
 				transactionField.Commit( );
 				transactionField.Dispose( );
-				transactionField = null;
 			}
 			finally {
 				transactionField = null;
@@ -269,7 +268,6 @@ namespace TELRARA.Framework.Service.Adapters.Data {
 
 				transactionField.Rollback( );
 				transactionField.Dispose( );
-				transactionField = null;
 				ConnectionsCount--;
 			}
 			finally {
