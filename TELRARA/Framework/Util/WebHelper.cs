@@ -96,7 +96,7 @@ namespace TELRARA.Framework.Util
         {
             ValidationHelper.ValidateNotNullString(url, "url");
             ValidationHelper.ValidateNotNullObject(encoding, "encoding");
-            return DoGetWebResponseAsBytes(url, parameters, encoding, requestContentType, (string u, string m, string p, Encoding e, string ct, ref CookieContainer c) => GetWebResponsePost(u, "POST", p, e, ct, ref c), out contentType);
+            return DoGetWebResponseAsBytes(url, "POST", parameters, encoding, requestContentType, GetWebResponsePost, out contentType);
         }
 
         #region Private Methods
@@ -257,7 +257,7 @@ namespace TELRARA.Framework.Util
             return resultString;
         }
 
-        internal static byte[] DoGetWebResponseAsBytes(string url, string parameters, Encoding encoding, string requestContentType, GetRequestHandler handler, out string contentType)
+        internal static byte[] DoGetWebResponseAsBytes(string url, string method, string parameters, Encoding encoding, string requestContentType, GetRequestHandler handler, out string contentType)
         {
             ValidationHelper.ValidateNotNullString(url, "url");
             ValidationHelper.ValidateNotNullObject(encoding, "encoding");
@@ -268,7 +268,7 @@ namespace TELRARA.Framework.Util
             Encoding encodingTemp = null;
             byte[] resultByteArray = null;
 
-            using (HttpWebResponse response = handler(url, "GET", parameters, encoding, requestContentType, ref cookies))
+            using (HttpWebResponse response = handler(url, method, parameters, encoding, requestContentType, ref cookies))
             {
                 contentType = response.ContentType;
                 using (MemoryStream memoryStream = new MemoryStream())
