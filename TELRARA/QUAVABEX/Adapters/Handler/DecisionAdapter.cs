@@ -153,7 +153,7 @@ namespace TELRARA.QUAVABEX.Adapters.Handler
             var predicate = variant.Predicate as CatchAllPredicate;
             if (predicate != null)
             {
-                return ProcessCatchAllPredicate(execCtx, securityToken, domain, decisionDataCommand, predicate, variant.ParameterMap, out outputParameters);
+                return ProcessCatchAllPredicate(execCtx, securityToken, domain, decisionDataCommand, predicate, variant.ParameterMap, parameters, out outputParameters);
             }
 
             var variantPredicate = variant.Predicate as SqlNonQueryPredicate;
@@ -180,10 +180,10 @@ namespace TELRARA.QUAVABEX.Adapters.Handler
         }
 
         protected virtual bool ProcessCatchAllPredicate(ExecutionContext execCtx, SecurityToken securityToken, string domain, DecisionDataCommand decisionDataCommand,
-            CatchAllPredicate predicate, Dictionary<Parameter, Expression> parameterMap, out ParameterCollection outputParameters)
+            CatchAllPredicate predicate, Dictionary<Parameter, Expression> parameterMap, ParameterCollection parameters, out ParameterCollection outputParameters)
         {
             // evaluated output values
-            ProcessVariantResult(execCtx, securityToken, domain, decisionDataCommand, predicate, parameterMap, true, out outputParameters);
+            ProcessVariantResult(execCtx, securityToken, domain, decisionDataCommand, predicate, parameterMap, true, parameters, out outputParameters);
 
             return true;
         }
@@ -243,7 +243,7 @@ namespace TELRARA.QUAVABEX.Adapters.Handler
 
             if (DbAdapter.IsPositive(nonReaderResult))
             {
-                ProcessVariantResult(execCtx, securityToken, domain, decisionDataCommand, predicate, variant.ParameterMap, nonReaderResult, out outputParameters);
+                ProcessVariantResult(execCtx, securityToken, domain, decisionDataCommand, predicate, variant.ParameterMap, nonReaderResult, parameters, out outputParameters);
                 return true;
             }
 
@@ -412,14 +412,14 @@ namespace TELRARA.QUAVABEX.Adapters.Handler
             return (x + "_Type").ToUpper();
         }
 
-        protected virtual void ProcessVariantResult(ExecutionContext execCtx, SecurityToken securityToken, string domain, DecisionDataCommand decisionDataCommand, Predicate predicate, Dictionary<Parameter, Expression> parameterMap, object result, out ParameterCollection outputParameters)
+        protected virtual void ProcessVariantResult(ExecutionContext execCtx, SecurityToken securityToken, string domain, DecisionDataCommand decisionDataCommand, Predicate predicate, Dictionary<Parameter, Expression> parameterMap, object result, ParameterCollection parameters, out ParameterCollection outputParameters)
         {
             outputParameters = new ParameterCollection();
 
             foreach (var item in parameterMap)
             {
                 object resultValue = null;
-                if (!EvaluateExpression(execCtx, securityToken, domain, decisionDataCommand, item.Value, out resultValue))
+                if (!EvaluateExpression(execCtx, securityToken, domain, decisionDataCommand, item.Value, parameters, out resultValue))
                 {
                     resultValue = null;
                 }
@@ -431,7 +431,7 @@ namespace TELRARA.QUAVABEX.Adapters.Handler
 
         }
 
-        protected bool EvaluateExpression(ExecutionContext execCtx, SecurityToken securityToken, string domain, DecisionDataCommand decisionDataCommand, Expression expression, out object result)
+        protected bool EvaluateExpression(ExecutionContext execCtx, SecurityToken securityToken, string domain, DecisionDataCommand decisionDataCommand, Expression expression, ParameterCollection parameters, out object result)
         {
             ValidationHelper.ValidateNotNullObject(expression, "expression");
             var constantExpr = expression as ConstantExpression;
@@ -444,14 +444,14 @@ namespace TELRARA.QUAVABEX.Adapters.Handler
             var sqlScalarExpr = expression as SqlScalarExpression;
             if (sqlScalarExpr != null)
             {
-                result = ProcessNonReaderExpression(execCtx, securityToken, domain, decisionDataCommand, expression, new ParameterCollection());
+                result = ProcessNonReaderExpression(execCtx, securityToken, domain, decisionDataCommand, expression, parameters);
                 return true;
             }
 
             var nonReaderExpr = expression as SqlNonQueryExpression;
             if (nonReaderExpr != null)
             {
-                result = ProcessNonReaderExpression(execCtx, securityToken, domain, decisionDataCommand, expression, new ParameterCollection());
+                result = ProcessNonReaderExpression(execCtx, securityToken, domain, decisionDataCommand, expression, parameters);
                 return true;
             }
 
