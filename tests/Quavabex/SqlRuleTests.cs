@@ -79,6 +79,10 @@ namespace TELRARA.Tests.Quavabex
             Assert.Equal("SELECT NAME AS name FROM QV_CUSTOMER WHERE COUNTRY = :country ORDER BY name DESC", text);
             var rows = Q.Single<ReaderResult>(Q.Execute("CustomerReport", "country", "ES", "minCredit", 150m, "ORDER", "name"));
             Assert.Equal(new[] { "Delta", "Beta" }, Q.Column(rows.Primary, "NAME"));
+            var sorted = (ReaderSqlDataCommand)Q.Reader("SELECT name FROM qv_customer WHERE country = :country<%= Sort(\":by\", \"DESC\") %>");
+            sorted.AddParameters(Q.Parameters("country", "ES", "by", "name"));
+            rows = Q.Single<ReaderResult>(Q.DataService().Execute(Q.Token(), Q.Domain, new[] { sorted }, Q.Parameters()));
+            Assert.Equal(new[] { "Delta", "Beta", "Alpha" }, Q.Column(rows.Primary, "NAME"));
         }
     }
 }

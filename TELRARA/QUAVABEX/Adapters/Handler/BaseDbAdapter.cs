@@ -753,7 +753,7 @@ namespace TELRARA.QUAVABEX.Adapters.Handler
                     Parameter p = command.ParameterCollection.GetParameterByName(sort.Substring(1));
                     if (p != null && p.Value != null && !Convert.IsDBNull(p.Value) && p.Value.ToString().ToLower() != "null")
                     {
-                        result = this.BuildSortBy(sort, dir);
+                        result = this.BuildSortBy(p.Value.ToString(), dir);
                         return true;
                     }
                     else
