@@ -4,6 +4,8 @@ using System.Data;
 using System.Linq;
 using System.Text;
 using System.Xml;
+using System.Xml.Schema;
+using System.Xml.Serialization;
 using TELRARA.Framework.Security;
 using TELRARA.Framework.Util;
 using Xunit;
@@ -15,6 +17,14 @@ namespace TELRARA.Tests.Framework
         private static object RoundTrip(object value)
         {
             return NativeSerializationHandler.Deserialize(NativeSerializationHandler.Serialize(value));
+        }
+
+        public class Named<T> : IXmlSerializable
+        {
+            public string Name;
+            public XmlSchema GetSchema() { return null; }
+            public void ReadXml(XmlReader reader) { Name = reader.ReadElementContentAsString(); }
+            public void WriteXml(XmlWriter writer) { writer.WriteString(Name); }
         }
 
         [Fact]
@@ -111,6 +121,7 @@ namespace TELRARA.Tests.Framework
             Assert.Equal("sb", RoundTrip(new StringBuilder("sb")).ToString());
             Assert.Equal(list, RoundTrip(list));
             Assert.Equal("x", ((DataTable)RoundTrip(table)).Rows[0]["A"]);
+            Assert.Equal("n", ((Named<Dictionary<string, List<DateTime>>>)RoundTrip(new Named<Dictionary<string, List<DateTime>>> { Name = "n" })).Name);
         }
     }
 }

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Security.Cryptography;
 using System.Text;
 using System.Xml.Serialization;
@@ -481,12 +482,14 @@ namespace TELRARA.Framework.Util
                     byte[] bytes = ms.ToArray();
                     Type t = valueField.GetType();
                     byte[] typeInfo = Encoding.UTF8.GetBytes(t.AssemblyQualifiedName);
-                    byte[] rval = new byte[bytes.Length + 1 + typeInfo.Length + 1];
+                    // a type name longer than a byte can count: a zero byte, then its length in four bytes
+                    byte[] typeLength = typeInfo.Length > byte.MaxValue ? GetBytes(typeInfo.Length) : new[] { (byte)typeInfo.Length };
+                    byte[] rval = new byte[bytes.Length + 1 + typeInfo.Length + typeLength.Length];
                     rval[0] = XmlSerializationMarker;
-                    rval[1] = Convert.ToByte(typeInfo.Length);
+                    Array.Copy(typeLength, 0, rval, 1, typeLength.Length);
 
-                    Array.Copy(typeInfo, 0, rval, 2, typeInfo.Length);
-                    Array.Copy(bytes, 0, rval, 2 + typeInfo.Length, bytes.Length);
+                    Array.Copy(typeInfo, 0, rval, 1 + typeLength.Length, typeInfo.Length);
+                    Array.Copy(bytes, 0, rval, 1 + typeLength.Length + typeInfo.Length, bytes.Length);
                     return rval;
                 }
                 else
@@ -528,11 +531,12 @@ namespace TELRARA.Framework.Util
             if (bytes == null)
                 return null;
 
-            byte[] typeInfo = new byte[(int)bytes[1]];
-            Array.Copy(bytes, 2, typeInfo, 0, (int)bytes[1]);
+            int typeStart = bytes[1] == 0 ? 6 : 2;
+            byte[] typeInfo = new byte[bytes[1] == 0 ? ToInt(bytes.Skip(1).ToArray()) : (int)bytes[1]];
+            Array.Copy(bytes, typeStart, typeInfo, 0, typeInfo.Length);
             string type = Encoding.UTF8.GetString(typeInfo);
-            byte[] ser = new byte[(bytes.Length - 1) - typeInfo.Length - 1];
-            Array.Copy(bytes, 1 + (typeInfo.Length + 1), ser, 0, (bytes.Length - 1) - typeInfo.Length - 1);
+            byte[] ser = new byte[bytes.Length - typeStart - typeInfo.Length];
+            Array.Copy(bytes, typeStart + typeInfo.Length, ser, 0, ser.Length);
             MemoryStream ms = new MemoryStream(ser);
             XmlSerializer xs = new XmlSerializer(Type.GetType(type, true));
             return xs.Deserialize(ms);
