@@ -538,7 +538,13 @@ namespace TELRARA.Framework.Util
             byte[] ser = new byte[bytes.Length - typeStart - typeInfo.Length];
             Array.Copy(bytes, typeStart + typeInfo.Length, ser, 0, ser.Length);
             MemoryStream ms = new MemoryStream(ser);
-            XmlSerializer xs = new XmlSerializer(Type.GetType(type, true));
+            Type serializedType = Type.GetType(type, true);
+            // only what Serialize writes as XML: a type that writes itself as XML
+            if (!typeof(IXmlSerializable).IsAssignableFrom(serializedType))
+            {
+                throw new InvalidOperationException(string.Format("Type '{0}' is not XML serializable.", type));
+            }
+            XmlSerializer xs = new XmlSerializer(serializedType);
             return xs.Deserialize(ms);
         }
 
