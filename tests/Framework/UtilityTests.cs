@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Web.Services.Protocols;
+using TELRARA.Framework.Localization;
 using TELRARA.Framework.Security;
 using TELRARA.Framework.Util;
 using Xunit;
@@ -53,6 +54,13 @@ namespace TELRARA.Tests.Framework
             Assert.Equal(SoapException.ClientFaultCode, fault.Code);
             Assert.Equal("Bad input", SoapExceptionHelper.GetErrorMessage(fault));
             Assert.Equal("1020", SoapExceptionHelper.GetErrorNumber(fault));
+        }
+
+        [Fact]
+        public void Cache_invalidation_messages_name_the_item_and_its_age()
+        {
+            Assert.Equal("INVALIDATE! cached item 'k' after 5 ms", Messages.Cache_ItemInvalidatingFormat("k", 5));
+            Assert.Equal("INVALIDATE! cached metadata 'k' after 5 ms", Messages.Cache_ItemInvalidating2Format("k", 5));
         }
 
         [Fact]

@@ -979,15 +979,15 @@ namespace TELRARA.Framework.Localization {
         /// <summary>
         ///   Looks up a localized string similar to INVALIDATE! cached item &apos;{0}&apos; after {1} ms.
         /// </summary>
-        public static string Cache_ItemInvalidatingFormat(object arg0) {
-            return string.Format(_resourceCulture, Cache_ItemInvalidating, arg0);
+        public static string Cache_ItemInvalidatingFormat(object arg0, object arg1) {
+            return string.Format(_resourceCulture, Cache_ItemInvalidating, arg0, arg1);
         }
         
         /// <summary>
         ///   Looks up a localized string similar to INVALIDATE! cached metadata &apos;{0}&apos; after {1} ms.
         /// </summary>
-        public static string Cache_ItemInvalidating2Format(object arg0) {
-            return string.Format(_resourceCulture, Cache_ItemInvalidating2, arg0);
+        public static string Cache_ItemInvalidating2Format(object arg0, object arg1) {
+            return string.Format(_resourceCulture, Cache_ItemInvalidating2, arg0, arg1);
         }
         
         /// <summary>
