@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using System.Linq;
 using System.Security.Cryptography;
 using System.Text;
 using System.Xml.Serialization;
@@ -531,8 +530,17 @@ namespace TELRARA.Framework.Util
             if (bytes == null)
                 return null;
 
-            int typeStart = bytes[1] == 0 ? 6 : 2;
-            byte[] typeInfo = new byte[bytes[1] == 0 ? ToInt(bytes.Skip(1).ToArray()) : (int)bytes[1]];
+            // a zero length byte: the type name's length follows in four bytes, as Serialize writes it
+            int typeStart = 2;
+            int typeLength = bytes[1];
+            if (typeLength == 0)
+            {
+                byte[] temp = new byte[5];
+                Array.Copy(bytes, 1, temp, 0, temp.Length);
+                typeLength = ToInt(temp);
+                typeStart = 1 + temp.Length;
+            }
+            byte[] typeInfo = new byte[typeLength];
             Array.Copy(bytes, typeStart, typeInfo, 0, typeInfo.Length);
             string type = Encoding.UTF8.GetString(typeInfo);
             byte[] ser = new byte[bytes.Length - typeStart - typeInfo.Length];
